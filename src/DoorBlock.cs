@@ -1,0 +1,54 @@
+public class DoorBlock : BaseBlock {
+	public DoorBlock() {
+		
+	}
+
+	public override void Initialize() {
+		base.Initialize();
+	}
+
+	/// <summary>
+	/// For a two-high door placed on its lower half, ownership goes to the tile entity of the lower
+	/// block.
+	/// </summary>
+	public override void SetOwnerOnPlace(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, EntityPlayer2 _ea) {
+		BlockValue block = _world.GetBlock(_blockPos.x, _blockPos.y - 1, _blockPos.z);
+		if (BaseBlock.fd0085[block.prop0041].md0050(BlockTags.Door)) {
+			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
+		}
+		OwnableTileEntity obj = _world.GetTileEntity(_blockPos) as OwnableTileEntity;
+		if (obj == null) {
+			return;
+		}
+		// The owner is stored by authenticator player id, not by entity name.
+		string playerId = SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(_ea.EntityName);
+		obj.SetOwner(playerId);
+	}
+
+	public override string GetActivationText(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, EntityPlayer2 _entityFocusing) {
+		// When looking at the upper half, recurse one block down so the text comes from the lower
+		// half's tile entity; this repeats while the block below is also a door.
+		BlockValue block = _world.GetBlock(_blockPos.x, _blockPos.y - 1, _blockPos.z);
+		if (BaseBlock.fd0085[block.prop0041].md0050(BlockTags.Door)) {
+			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
+			return GetActivationText(_world, _blockValue, _blockPos, _entityFocusing);
+		}
+		AccessTileEntity obj = _world.GetTileEntity(_blockPos) as AccessTileEntity;
+		if (obj == null) {
+			// With no access tile entity the text is empty rather than null.
+			return string.Empty;
+		}
+		// Window-tagged blocks show no prompt at all.
+		if (BaseBlock.fd0085[_blockValue.prop0041].md0050(BlockTags.Window)) {
+			return null;
+		}
+		if (obj.IsUserAllowed(SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(_entityFocusing.EntityName))) {
+			return "Press <{0}> to use";
+		}
+		return "No Access";
+	}
+
+	protected string openSound = "UseActions/open_door_wood";
+
+	protected string closeSound = "UseActions/close_door_wood";
+}

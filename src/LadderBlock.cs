@@ -1,0 +1,116 @@
+using System;
+using UnityEngine;
+using Random = System.Random;
+
+/// <summary>
+/// Block whose placement creates one TileEntityCampfire per position. Light and particles follow
+/// prop0042: zero is dark, any other value is lit.
+/// </summary>
+public class LadderBlock : TileEntityBlockBase
+{
+    protected int lootList;
+    private BlockActivationCommand[] activationCommands = new BlockActivationCommand[]
+    {
+        new BlockActivationCommand("open", "fire", true)
+    };
+
+    public LadderBlock()
+    {
+    }
+
+    public override void OnBlockPlaced(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, EntityPlayer2 _ea)
+    {
+    }
+
+    public override void OnBlockAdded(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue)
+    {
+        base.OnBlockAdded(world, _chunk, _x, _y, _z, _blockValue);
+        // The tile entity stores a chunk-local position. OnBlockRemoved builds that position the
+        // same way, so both must change together.
+        TileEntityCampfire campfire = new TileEntityCampfire(_chunk);
+        campfire.localChunkPos = new Vector3i(World.md0034(_x), _y, World.md0034(_z));
+        _chunk.AddTileEntity(campfire);
+    }
+
+    public override void OnBlockRemoved(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue)
+    {
+        base.OnBlockRemoved(world, _chunk, _x, _y, _z, _blockValue);
+        // The removal position must match the one built in OnBlockAdded, or the tile entity will
+        // not be found.
+        _chunk.RemoveTileEntityAt<TileEntityCampfire>((World)world, new Vector3i(World.md0034(_x), _y, World.md0034(_z)));
+        base.OnBlockRemoved(world, _chunk, _x, _y, _z, _blockValue);
+    }
+
+    public override void OnBlockDestroyed(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, int _entityId)
+    {
+        _world.GetGameManager()
+            .RemoveBlockParticleEffect(new Vector3i(_blockPos.x, _blockPos.y, _blockPos.z));
+    }
+
+    public override bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player)
+    {
+        // This is a direct cast, so a tile entity of another type throws. Only a missing entity
+        // returns false.
+        TileEntityCampfire tileEntityCompositeArg = (TileEntityCampfire) _world.GetTileEntity(_blockPos);
+        if (tileEntityCompositeArg == null)
+        {
+            return false;
+        }
+        _player.AimingGun = false;
+        Vector3i tePos = tileEntityCompositeArg.ToWorldPos();
+        // The lock is requested by world position and entity id. True is returned whether or not
+        // the lock is granted.
+        _world.GetGameManager().TELockServer(tePos.x, tePos.y, tePos.z, tileEntityCompositeArg.entityId, _player.fd0087);
+        return true;
+    }
+
+    public override byte GetLightValue(BlockValue _blockValue)
+    {
+        // Lit blocks give full light 15. This matches the 0 and 15 that TileEntityCampfire writes
+        // into prop0042.
+        return (byte) (_blockValue.prop0042 == 0 ? 0 : 15);
+    }
+
+    protected override void checkParticles(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue)
+    {
+        // Particles are added or removed only when they disagree with the lit state. Repeated
+        // calls with no change do nothing.
+        bool particleOnServer = _world.GetGameManager().HasBlockParticleEffect(new Vector3i(_x, _y, _z));
+        if (_blockValue.prop0042 != 0 && !particleOnServer)
+        {
+            base.addParticles(_world, _x, _y, _z, _blockValue);
+        }
+        else if (_blockValue.prop0042 == 0 && particleOnServer)
+        {
+            removeParticles(_world, _x, _y, _z, _blockValue);
+        }
+    }
+
+    public override string GetActivationText(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, EntityPlayer2 _entityFocusing)
+    {
+        return "Press <{0}> to use";
+    }
+
+    public override bool OnBlockActivatedCommand(int _indexInBlockActivationCommands, GameWorld _world, Vector3i _blockPos, int _cIdx,
+        BlockValue _blockValue, EntityPlayer2 _player)
+    {
+        // Only command 0, the single "open" entry, is handled. Every other index returns false.
+        int index = _indexInBlockActivationCommands;
+        if (index != 0)
+        {
+        }
+        else
+        {
+            return OnBlockActivated(_world, _blockPos, _cIdx, _blockValue, _player);
+        }
+
+        return false;
+    }
+
+    public override BlockActivationCommand[] GetActivationCommands(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos,
+        EntityPlayer2 _entityFocusing)
+    {
+        // Every call returns the same array instance, so callers share it.
+        return activationCommands;
+    }
+}

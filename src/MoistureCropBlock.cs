@@ -1,0 +1,77 @@
+    /// <summary>
+    /// Farm soil that loses moisture away from water. It is randomly ticked, so drying happens over
+    /// many ticks.
+    /// </summary>
+    public class MoistureCropBlock : BaseBlock {
+	public MoistureCropBlock() {
+		md001d(_isRandomlyTick: true);
+	}
+
+	public override void UpdateTick(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue) {
+		BlockValue block = _world.GetBlock(_blockPos);
+		if (IsNearWater(_world, _blockPos.x, _blockPos.y, _blockPos.z)) {
+			// Near water, moisture is topped up to 7 and the extra flag is set to 1. It is only
+			// written when it changed, to avoid needless RPCs.
+			if (block.prop0042 != 7) {
+				block.prop0042 = 7;
+				block.prop0047 = 1;
+				_world.SetBlockRPC(_blockPos, block);
+			}
+		} else if (block.prop0042 > 0) {
+			block.prop0042 = (byte)(block.prop0042 - 1);
+			block.prop0047 = 0;
+			_world.SetBlockRPC(_blockPos, block);
+		} else if (!HasPlantAbove(_world, _blockPos.x, _blockPos.y, _blockPos.z)) {
+			RevertBlock(_world, _blockPos);
+		}
+	}
+
+	public override void OnEntityStepped(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue, EntityAlive entity) {
+		base.OnEntityStepped(_world, _x, _y, _z, _blockValue, entity);
+		// Each step has a 1 in 10 chance to revert the soil.
+		if (_world.GetRand().Next(10) == 0) {
+			RevertBlock(_world, new Vector3i(_x, _y, _z));
+		}
+	}
+
+	private bool HasPlantAbove(GameWorld world, int x, int y, int z) {
+		int num = 0;
+		// With a radius of 0 this checks only the single block above.
+		for (int i = x - num; i <= x + num; i++) {
+			for (int j = z - num; j <= z + num; j++) {
+				if (BaseBlock.fd0085[world.GetBlock(i, y + 1, j).prop0041].md0050(BlockTags.GrowablePlant)) {
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	private bool IsNearWater(GameWorld world, int x, int y, int z) {
+		// Water within ±4 in x and z, at this level or one above, counts: a 9x2x9 scan of up to
+		// 162 lookups.
+		for (int i = x - 4; i <= x + 4; i++) {
+			for (int j = y; j <= y + 1; j++) {
+				for (int num = z - 4; num <= z + 4; num++) {
+					if (BaseBlock.fd0085[world.GetBlock(i, j, num).prop0041].fd00ad.fd0013) {
+						return true;
+					}
+				}
+			}
+		}
+		return false;
+	}
+
+	private void RevertBlock(GameWorld world, Vector3i blockPos) {
+		world.SetBlockRPC(blockPos, fd008d);
+	}
+
+	public override void OnNeighborBlockChanged(GameWorld _world, Vector3i _myBlockPos, BlockValue _newNeighborBlockValue, BlockValue _oldNeighborBlockValue, Vector3i _blockPosThatChanged) {
+		base.OnNeighborBlockChanged(_world, _myBlockPos, _newNeighborBlockValue, _oldNeighborBlockValue, _blockPosThatChanged);
+		int prop = _world.GetBlock(_myBlockPos.x, _myBlockPos.y + 1, _myBlockPos.z).prop0041;
+		// Any non-empty block above without the fd001a flag reverts the soil.
+		if (prop != 0 && !BaseBlock.fd0085[prop].fd00ad.fd001a) {
+			RevertBlock(_world, _myBlockPos);
+		}
+	}
+}

@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Plant-like block that a player collects by hand; the constructor only sets a base flag before
+/// any other setup.
+/// </summary>
+public class PickupBlock : BaseBlock {
+	public PickupBlock() {
+		fd0092 = true;
+	}
+
+	protected static string PropBabyPlant = "BabyPlant";
+
+	/// <summary>
+	/// The collision box is inset 0.2 on each side in x and z but spans the full height, so a 1x1
+	/// cell gives a 0.6x0.6 footprint.
+	/// </summary>
+	public override void AddCollisionBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result) {
+		float num = 0.2f;
+		_result.Add(BlockBounds.md0001((float)_x + num, _y, (float)_z + num, (float)(_x + 1) - num, _y + 1, (float)(_z + 1) - num));
+	}
+
+	public override IList<Bounds> GetRayIntersectBounds(BlockValue _blockValue, Vector3 _blockPos) {
+		// The list is a shared static buffer, so it is cleared first; callers must read the result
+		// before the next call on any block reuses it.
+		BaseBlock.staticList_IntersectRayWithBlockList.Clear();
+		AddCollisionBounds(_blockValue, (int)_blockPos.x, (int)_blockPos.y, (int)_blockPos.z, 0f, BaseBlock.staticList_IntersectRayWithBlockList);
+		return BaseBlock.staticList_IntersectRayWithBlockList;
+	}
+
+	public override bool OnEntityCollided(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue, EntityAlive _e) {
+		// Only players trigger pickup on contact; every other entity gets false.
+		if (!(_e is EntityPlayer2)) {
+			return false;
+		}
+		int prop = _world.GetBlock(_x, _y - 1, _z).prop0041;
+		// The block is only removed and dropped when something non-growable sits below it; an
+		// empty cell (id 0) below never triggers removal.
+		if (prop > 0 && !BaseBlock.fd0085[prop].md0050(BlockTags.GrowablePlant)) {
+			Vector3i vector3i = new Vector3i(_x, _y, _z);
+			mdv002d(_world, _blockValue, new Vector3i(_x, _y, _z), _world.GetLightBrightness(new Vector3i(_x, _y, _z)), md004a(_blockValue, BlockFace.West), _e.fd0087);
+			_world.SetBlockRPC(vector3i, BlockValue.fd0028);
+		}
+		return true;
+	}
+
+	public override void OnNeighborBlockChanged(GameWorld world, Vector3i _myBlockPos, BlockValue _newNeighborBlockValue, BlockValue _oldNeighborBlockValue, Vector3i _blockPosThatChanged) {
+		// Only changes in the same column can change the stack height, so other neighbours are
+		// ignored.
+		if (_myBlockPos.x == _blockPosThatChanged.x && _myBlockPos.z == _blockPosThatChanged.z) {
+			UpdateStackSize(world, _myBlockPos);
+		}
+	}
+
+	/// <summary>
+	/// Counts the run of same-typed blocks through this column and writes that count into every
+	/// block of the run. For example, three stacked blocks each get 3. The scan stops above y 1 and
+	/// below 256.
+	/// </summary>
+	private void UpdateStackSize(GameWorld world, Vector3i blockPos) {
+		int num = 1;
+		int num2 = blockPos.y - 1;
+		while (num2 > 1 && world.GetBlock(blockPos.x, num2, blockPos.z).prop0041 == fd0088) {
+			num2--;
+			num++;
+		}
+		int num3 = blockPos.y + 1;
+		while (num3 < 256 && world.GetBlock(blockPos.x, num3, blockPos.z).prop0041 == fd0088) {
+			num3++;
+			num++;
+		}
+		// The run runs from num2+1 to num3-1, because both loops stop one past the last matching
+		// block.
+		for (int i = num2 + 1; i < num3; i++) {
+			BlockValue block = world.GetBlock(blockPos.x, i, blockPos.z);
+			block.prop0042 = (byte)num;
+			world.SetBlockRPC(new Vector3i(blockPos.x, i, blockPos.z), block);
+		}
+	}
+
+	/// <summary>
+	/// Drops the column to its base block and swaps it for the configured baby plant, then clears
+	/// the same-typed or baby-plant blocks above it. Returns false when no BabyPlant property is
+	/// set.
+	/// </summary>
+	private bool ReplaceWithBabyPlant(GameWorld world, Vector3i blockPos) {
+		if (fd0089.Values.ContainsKey(PropBabyPlant)) {
+			BlockValue babyPlant = ItemBase.GetItem(fd0089.Values[PropBabyPlant]).ToBlockValue();
+			int i = blockPos.y - 1;
+			while (i > 1 && world.GetBlock(blockPos.x, i, blockPos.z).prop0041 == fd0088) {
+				i--;
+			}
+			i++;
+			world.SetBlockRPC(new Vector3i(blockPos.x, i, blockPos.z), babyPlant);
+			for (i++; i < 256; i++) {
+				BlockValue block;
+				if ((block = world.GetBlock(blockPos.x, i, blockPos.z)).prop0041 != fd0088 && block.prop0041 != babyPlant.prop0041) {
+					break;
+				}
+				world.SetBlockRPC(new Vector3i(blockPos.x, i, blockPos.z), BlockValue.fd0028);
+			}
+			return true;
+		}
+		return false;
+	}
+
+	private BlockActivationCommand[] activationCommands = new BlockActivationCommand[1]
+	{
+		new BlockActivationCommand("pickup", "pickup", _enabled: true)
+	};
+
+	public override string GetActivationText(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, EntityPlayer2 _entityFocusing) {
+		List<BaseBlock.DropEntry> value;
+		int num;
+		// Only the first Harvest drop entry is used; its amount is scaled by the stored stack
+		// size, and a result of 0 means nothing to pick up.
+		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out value) && (num = BlockHelper.md0018(_blockValue.prop0042, value[0].fd0002)) > 0) {
+			return $"Press <{{0}}> to pick up {num} {value[0].fd0001}";
+		}
+		return null;
+	}
+
+	public override bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
+		List<BaseBlock.DropEntry> value;
+		int num;
+		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out value) && (num = BlockHelper.md0018(_blockValue.prop0042, value[0].fd0002)) > 0) {
+			InventoryField inventoryField = new InventoryField(ItemBase.GetItem(value[0].fd0001), num);
+			// The block is only removed after the transfer succeeds, so a full inventory leaves it
+			// in place.
+			if (NGuiInvGrid.TransferItemStackToBagAndBeltNoUpdate(NGuiInvGridCrafting.Instance.uiBag, NGuiInvGridCrafting.Instance.uiQuickAccess, ref inventoryField, null, null)) {
+				NGuiInvGridCrafting.Instance.uiBag.UpdateContent();
+				NGuiInvGridCrafting.Instance.uiQuickAccess.UpdateContent();
+				_player.PlayOneShot("item_pickup");
+				_world.SetBlockRPC(_blockPos, BlockValue.fd0028);
+				// Whatever did not fit into the bag and belt is dropped at the player's feet
+				// instead of being lost.
+				if (!inventoryField.md0003()) {
+					_world.GetGameManager().DropEntityItemServer((int)inventoryField.itemValue.rawData, inventoryField.count, _player.GetPosition(), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), DropTypes.fd0065, _player.fd00b0);
+					_player.PlayOneShot("itemdropped");
+				}
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public override BlockActivationCommand[] GetBlockActivationCommands(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, EntityPlayer2 _entityFocusing) {
+		return activationCommands;
+	}
+
+	public override bool OnBlockActivatedCommand(int _indexInBlockActivationCommands, GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
+		switch (_indexInBlockActivationCommands) {
+			case 0:
+				// Returns true even when the pickup itself fails.
+				OnBlockActivated(_world, _blockPos, _cIdx, _blockValue, _player);
+				return true;
+			default:
+				return false;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+    public abstract class PowerLevelBlock : BaseBlock {
+	protected PowerLevelBlock() {
+		md001d(_isRandomlyTick: true);
+	}
+
+	/// <summary>
+	/// No face can be crossed.
+	/// </summary>
+	public override bool CanCross(BlockValue _blockValue, BlockFace crossingFace) {
+		return false;
+	}
+
+	public int GetPowerLevel(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue) {
+		// Both overloads return -1 when the value belongs to a block with a different fd00ad.
+		if (BaseBlock.fd0085[_blockValue.prop0041].fd00ad != fd00ad) {
+			return -1;
+		}
+		return _blockValue.prop0042;
+	}
+
+	public int GetPowerLevel(IBlockAccess _blockAccess, int _x, int _y, int _z, BlockValue _blockValue) {
+		if (BaseBlock.fd0085[_blockValue.prop0041].fd00ad != fd00ad) {
+			return -1;
+		}
+		int num = _blockValue.prop0042;
+		// This overload maps levels of 8 and above to 0; the GameWorld overload returns the raw
+		// value.
+		if (num >= 8) {
+			num = 0;
+		}
+		return num;
+	}
+
+	public override int GetTickRate() {
+		// Ticks every 40 when fd00ad.fd0013 is set, and otherwise not at all.
+		if (fd00ad.fd0013) {
+			return 40;
+		}
+		return 0;
+	}
+}

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.IO;
+
+public class RecipesListPacket : NetPackage
+{
+    private static int cachedSize = 0;
+    private List<Recipe> recipes;
+
+    public RecipesListPacket() => this.recipes = new List<Recipe>();
+
+    public override PackageType GetPackageType() => PackageType.RecipesList;
+
+    public override void Read(BinaryReader _reader)
+    {
+        this.recipes.Clear();
+        int num = _reader.ReadInt32();
+        for (int index = 0; index < num; ++index)
+        {
+            Recipe recipe = new Recipe();
+            recipe.Read(_reader);
+            this.recipes.Add(recipe);
+        }
+    }
+
+    public override void Write(BinaryWriter _writer)
+    {
+        base.Write(_writer);
+        Recipe[] allRecipes = CraftingManager.GetAllRecipes();
+        _writer.Write(allRecipes.Length);
+        foreach (Recipe recipe in allRecipes)
+            recipe.Write(_writer);
+    }
+
+    public override void Process(World _world, INetConnectionCallbacks _netConnectionCallback)
+    {
+        CraftingManager.ClearAllRecipes();
+        foreach (Recipe recipe in this.recipes)
+        {
+            recipe.Init();
+            CraftingManager.AddRecipe(recipe);
+        }
+    }
+
+    public override int GetSize()
+    {
+        if (RecipesListPacket.cachedSize == 0 && this.recipes.Count > 0)
+        {
+            MemoryStream memoryStream = new MemoryStream();
+            BinaryWriter _writer = new BinaryWriter((Stream) memoryStream);
+            this.Write(_writer);
+            RecipesListPacket.cachedSize = (int) _writer.BaseStream.Length;
+        }
+        return RecipesListPacket.cachedSize;
+    }
+}

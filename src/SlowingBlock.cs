@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SlowingBlock : BaseBlock {
+	public SlowingBlock() {
+		
+	}
+
+	public override void AddCollisionBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result) {
+		// The box is inset 1/16 on every side except the bottom, so entities can move into it and
+		// collide.
+		float num = 0.0625f;
+		_result.Add(BlockBounds.md0001((float)_x + num, _y, (float)_z + num, (float)(_x + 1) - num, (float)(_y + 1) - num, (float)(_z + 1) - num));
+	}
+
+	public override IList<Bounds> GetRayIntersectBounds(BlockValue _blockValue, Vector3 _blockPos) {
+		BaseBlock.staticList_IntersectRayWithBlockList.Clear();
+		AddCollisionBounds(_blockValue, (int)_blockPos.x, (int)_blockPos.y, (int)_blockPos.z, 0f, BaseBlock.staticList_IntersectRayWithBlockList);
+		return BaseBlock.staticList_IntersectRayWithBlockList;
+	}
+
+	public override bool OnEntityCollided(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue, EntityAlive _e) {
+		// Each collision cuts fd00a6 by 5 but never below 0.
+		_e.fd00a6 = Mathf.Max(_e.fd00a6 - 5f, 0f);
+		return true;
+	}
+}
