@@ -115,7 +115,7 @@ public class ChunkStreamer : IChunkProviderIndicator {
         chunkKeysRemoveAfter.Clear();
 
         for (int i = 0; i < chunkObservers.Count; i++) {
-            if (chunkObservers[i].entityIdToSendChunksTo == EntityAlive.InvalidId) {
+            if (chunkObservers[i].entityIdToSendChunksTo == EntityAlive.InvalidEntityId) {
                 continue;
             }
 
@@ -880,7 +880,7 @@ public class ChunkStreamer : IChunkProviderIndicator {
     public void DebugOnGUI(float middleX, float middleY, int size) {
         for (int i = 0; i < chunkObservers.Count; i++) {
             Color col = Color.white;
-            if (!chunkObservers[i].bBuildVisualMeshAround && chunkObservers[i].entityIdToSendChunksTo != EntityAlive.InvalidId) {
+            if (!chunkObservers[i].bBuildVisualMeshAround && chunkObservers[i].entityIdToSendChunksTo != EntityAlive.InvalidEntityId) {
                 col = Color.cyan;
             }
             Vector3i v = World.worldToBlockPos(chunkObservers[i].position);

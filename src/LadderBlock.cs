@@ -18,13 +18,13 @@ public class LadderBlock : TileEntityBlockBase
     {
     }
 
-    public override void OnBlockPlaced(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, EntityPlayer2 _ea)
+    public override void OnBlockPlacedBy(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, EntityPlayer2 _ea)
     {
     }
 
-    public override void OnBlockAdded(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue)
+    public override void OnBlockAddedToChunk(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue)
     {
-        base.OnBlockAdded(world, _chunk, _x, _y, _z, _blockValue);
+        base.OnBlockAddedToChunk(world, _chunk, _x, _y, _z, _blockValue);
         // The tile entity stores a chunk-local position. OnBlockRemoved builds that position the
         // same way, so both must change together.
         TileEntityCampfire campfire = new TileEntityCampfire(_chunk);
@@ -32,13 +32,13 @@ public class LadderBlock : TileEntityBlockBase
         _chunk.AddTileEntity(campfire);
     }
 
-    public override void OnBlockRemoved(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue)
+    public override void OnBlockRemovedFromChunk(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue)
     {
-        base.OnBlockRemoved(world, _chunk, _x, _y, _z, _blockValue);
+        base.OnBlockRemovedFromChunk(world, _chunk, _x, _y, _z, _blockValue);
         // The removal position must match the one built in OnBlockAdded, or the tile entity will
         // not be found.
         _chunk.RemoveTileEntityAt<TileEntityCampfire>((World)world, new Vector3i(World.md0034(_x), _y, World.md0034(_z)));
-        base.OnBlockRemoved(world, _chunk, _x, _y, _z, _blockValue);
+        base.OnBlockRemovedFromChunk(world, _chunk, _x, _y, _z, _blockValue);
     }
 
     public override void OnBlockDestroyed(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, int _entityId)
@@ -107,7 +107,7 @@ public class LadderBlock : TileEntityBlockBase
         return false;
     }
 
-    public override BlockActivationCommand[] GetActivationCommands(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos,
+    public override BlockActivationCommand[] GetBlockActivationCommands(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos,
         EntityPlayer2 _entityFocusing)
     {
         // Every call returns the same array instance, so callers share it.

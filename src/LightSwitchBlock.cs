@@ -28,7 +28,7 @@ using UnityEngine;
 
 	public override bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
 		if (_world.IsEditor()) {
-			IChunk chunkSync = _world.GetChunkSync(World.md0032(_blockPos.x), World.md0033(_blockPos.y), World.md0032(_blockPos.z));
+			IChunk chunkSync = _world.GetChunkSync(World.toChunkXZ(_blockPos.x), World.md0033(_blockPos.y), World.toChunkXZ(_blockPos.z));
 			if (chunkSync != null) {
 				EntityBlockCreationData blockEntity = chunkSync.GetBlockEntity(_blockPos);
 				EntityBlockCreationData entityBlockCreationData = blockEntity;

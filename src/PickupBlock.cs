@@ -135,8 +135,8 @@ public class PickupBlock : BaseBlock {
 				_world.SetBlockRPC(_blockPos, BlockValue.fd0028);
 				// Whatever did not fit into the bag and belt is dropped at the player's feet
 				// instead of being lost.
-				if (!inventoryField.md0003()) {
-					_world.GetGameManager().DropEntityItemServer((int)inventoryField.itemValue.rawData, inventoryField.count, _player.GetPosition(), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), DropTypes.fd0065, _player.fd00b0);
+				if (!inventoryField.IsEmpty()) {
+					_world.GetGameManager().DropEntityItemServer((int)inventoryField.itemValue.rawData, inventoryField.count, _player.GetPosition(), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), DropTypes.fd0065, _player.fd0087);
 					_player.PlayOneShot("itemdropped");
 				}
 				return true;

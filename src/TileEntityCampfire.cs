@@ -149,7 +149,7 @@ public class TileEntityCampfire : TileEntity
     {
         for (int i = 0; i < this.inputStacks.Length; i++)
         {
-            if (!this.inputStacks[i].md0003())
+            if (!this.inputStacks[i].IsEmpty())
             {
                 return false;
             }
@@ -237,14 +237,14 @@ public class TileEntityCampfire : TileEntity
             while (this.burnFuelTimeLeft < 0)
             {
                 a |= this.moveFuelDown(this.fuelStacks);
-                if (!this.fuelStacks[this.fuelStacks.Length - 1].md0003())
+                if (!this.fuelStacks[this.fuelStacks.Length - 1].IsEmpty())
                 {
                     this.burnFuelItemValue = this.fuelStacks[this.fuelStacks.Length - 1].itemValue;
                     this.burnFuelTimeLeft += ItemBase.GetFuelValue(this.fuelStacks[this.fuelStacks.Length - 1].itemValue) * 20;
                     this.fuelStacks[this.fuelStacks.Length - 1].count--;
                     if (this.fuelStacks[this.fuelStacks.Length - 1].count == 0)
                     {
-                        this.fuelStacks[this.fuelStacks.Length - 1].md0004();
+                        this.fuelStacks[this.fuelStacks.Length - 1].SetEmpty();
                     }
                     this.dataObject |= TileEntityCampfire.ChangedFuel;
                 }
@@ -287,10 +287,10 @@ public class TileEntityCampfire : TileEntity
         bool result = false;
         for (int i = stacks.Length - 1; i > 0; i--)
         {
-            if (stacks[i].md0003() && !stacks[i - 1].md0003())
+            if (stacks[i].IsEmpty() && !stacks[i - 1].IsEmpty())
             {
                 stacks[i] = stacks[i - 1];
-                stacks[i - 1].md0004();
+                stacks[i - 1].SetEmpty();
                 result = true;
             }
         }
@@ -399,7 +399,7 @@ public class TileEntityCampfire : TileEntity
         storedFuelTimeLeft = 0;
         for (int i = 0; i < fuelStacks.Length; i++)
         {
-            if (!fuelStacks[i].md0003())
+            if (!fuelStacks[i].IsEmpty())
             {
                 // For example, 3 items of fuel value 10 store 3 * 10 * 20 = 600 ticks.
                 storedFuelTimeLeft += ItemBase.GetFuelValue(fuelStacks[i].itemValue) * fuelStacks[i].count * 20;

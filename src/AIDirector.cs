@@ -1,0 +1,6 @@
+public class AIDirector {
+	public enum HordeEvent {
+		Warning,
+		Spawn
+	}
+}

@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A kind of block. The registry fd0085 holds one instance for each block type id; the world
+/// tells a block what happens to it through the virtual hooks, which do nothing here unless said.
+/// </summary>
+public class BaseBlock {
+	/// <summary>The blocks by type id.</summary>
+	public static BaseBlock[] fd0085 = new BaseBlock[256];
+
+	public static List<Bounds> staticList_IntersectRayWithBlockList = new List<Bounds>();
+
+	public string name;
+
+	/// <summary>This block's type id.</summary>
+	public int fd0088;
+
+	public BlockProperties fd0089 = new BlockProperties();
+
+	/// <summary>The block this one turns into.</summary>
+	public BlockValue fd008d;
+
+	public BlockMaterial fd008a;
+
+	public BlockMaterial fd00ad;
+
+	public bool fd0092;
+
+	public int Mass;
+
+	public Dictionary<EnumDropEvent, List<DropEntry>> itemsToDrop = new Dictionary<EnumDropEvent, List<DropEntry>>();
+
+	/// <summary>Whether every world tick runs UpdateTick on this block.</summary>
+	public bool isRandomlyTick;
+
+	private BlockTags tags;
+
+	private byte lightValue;
+
+	public class DropEntry {
+		/// <summary>The item's name.</summary>
+		public string fd0001;
+
+		/// <summary>How many.</summary>
+		public int fd0002;
+	}
+
+	/// <summary>
+	/// Reads the block's properties, once every block is in the registry.
+	/// </summary>
+	public virtual void Initialize() {
+		Dictionary<string, string> values = fd0089.Values;
+		string value;
+		fd00ad = fd008a = BlockMaterial.materials[values.TryGetValue("Material", out value) ? value : "air"];
+		if (values.TryGetValue("TurnsInto", out value)) {
+			fd008d = new BlockValue { prop0041 = Array.Find(fd0085, b => b?.name == value).fd0088 };
+		}
+		if (values.TryGetValue("Mass", out value)) {
+			Mass = int.Parse(value);
+		}
+		if (values.TryGetValue("Light", out value)) {
+			lightValue = byte.Parse(value);
+		}
+		if (values.TryGetValue("Tags", out value)) {
+			tags = Enum.Parse<BlockTags>(value);
+		}
+	}
+
+	public bool md0050(BlockTags _tag) {
+		return (tags & _tag) != 0;
+	}
+
+	protected void md001d(bool _isRandomlyTick) {
+		isRandomlyTick = _isRandomlyTick;
+	}
+
+	/// <summary>
+	/// The middle of the given face, from the block's lower corner.
+	/// </summary>
+	public Vector3 md004a(BlockValue _blockValue, BlockFace _face) {
+		switch (_face) {
+			case BlockFace.Top:
+				return new Vector3(0.5f, 1f, 0.5f);
+			case BlockFace.Bottom:
+				return new Vector3(0.5f, 0f, 0.5f);
+			case BlockFace.North:
+				return new Vector3(0.5f, 0.5f, 1f);
+			case BlockFace.South:
+				return new Vector3(0.5f, 0.5f, 0f);
+			case BlockFace.East:
+				return new Vector3(1f, 0.5f, 0.5f);
+			default:
+				return new Vector3(0f, 0.5f, 0.5f);
+		}
+	}
+
+	/// <summary>
+	/// Drops the block's harvest at the block, moved by the given offset.
+	/// </summary>
+	public virtual void mdv002d(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, float _lightBrightness, Vector3 _dropOffset, int _entityId) {
+		List<DropEntry> drops;
+		if (!itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out drops)) {
+			return;
+		}
+		foreach (DropEntry drop in drops) {
+			_world.GetGameManager().DropEntityItemServer((int)ItemBase.GetItem(drop.fd0001).rawData, drop.fd0002, new Vector3(_blockPos.x, _blockPos.y, _blockPos.z), Vector3.zero, _dropOffset, DropTypes.Harvest, _entityId);
+		}
+	}
+
+	public virtual byte GetLightValue(BlockValue _blockValue) {
+		return lightValue;
+	}
+
+	public virtual bool CanCross(BlockValue _blockValue, BlockFace crossingFace) {
+		return true;
+	}
+
+	public virtual int GetTickRate() {
+		return 0;
+	}
+
+	public virtual bool IsAttachable() {
+		return false;
+	}
+
+	public virtual BlockFace GetAttachFace() {
+		return BlockFace.Bottom;
+	}
+
+	public virtual BlockValue GetPlacementValue(BlockValue _blockValue, System.Random _random) {
+		return _blockValue;
+	}
+
+	public virtual void AddCollisionBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result) {
+		_result.Add(BlockBounds.md0001(_x, _y, _z, _x + 1, _y + 1, _z + 1));
+	}
+
+	public virtual IList<Bounds> GetRayIntersectBounds(BlockValue _blockValue, Vector3 _blockPos) {
+		staticList_IntersectRayWithBlockList.Clear();
+		AddCollisionBounds(_blockValue, (int)_blockPos.x, (int)_blockPos.y, (int)_blockPos.z, 0f, staticList_IntersectRayWithBlockList);
+		return staticList_IntersectRayWithBlockList;
+	}
+
+	public virtual void UpdateTick(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue) {
+	}
+
+	public virtual void OnEntityStepped(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue, EntityAlive entity) {
+	}
+
+	/// <summary>Returns whether the block took note of the entity.</summary>
+	public virtual bool OnEntityCollided(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue, EntityAlive _e) {
+		return false;
+	}
+
+	public virtual void OnNeighborBlockChanged(GameWorld _world, Vector3i _myBlockPos, BlockValue _newNeighborBlockValue, BlockValue _oldNeighborBlockValue, Vector3i _blockPosThatChanged) {
+	}
+
+	public virtual void OnBlockPlacedBy(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, EntityPlayer2 _ea) {
+	}
+
+	public virtual void SetOwnerOnPlace(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, EntityPlayer2 _ea) {
+	}
+
+	/// <summary>
+	/// A block whose definition names a tile entity type brings one into its chunk.
+	/// </summary>
+	public virtual void OnBlockAddedToChunk(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue) {
+		string type;
+		if (fd0089.Values.TryGetValue("TileEntity", out type)) {
+			TileEntity tileEntity = TileEntity.Instantiate(Enum.Parse<TileEntityType>(type), _chunk);
+			tileEntity.localChunkPos = new Vector3i(World.md0034(_x), _y, World.md0034(_z));
+			_chunk.AddTileEntity(tileEntity);
+		}
+	}
+
+	public virtual void OnBlockRemovedFromChunk(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue) {
+		if (fd0089.Values.ContainsKey("TileEntity")) {
+			_chunk.RemoveTileEntityAt<TileEntity>(world, new Vector3i(World.md0034(_x), _y, World.md0034(_z)));
+		}
+	}
+
+	public virtual void OnBlockChanged(GameWorld _world, int _x, int _y, int _z, BlockValue _oldBlockValue, BlockValue _newBlockValue) {
+	}
+
+	public virtual void OnBlockDestroyed(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, int _entityId) {
+	}
+
+	public virtual string GetActivationText(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, EntityPlayer2 _entityFocusing) {
+		return null;
+	}
+
+	public virtual BlockActivationCommand[] GetBlockActivationCommands(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, EntityPlayer2 _entityFocusing) {
+		return new BlockActivationCommand[0];
+	}
+
+	public virtual bool OnBlockActivatedCommand(int _indexInBlockActivationCommands, GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
+		return false;
+	}
+
+	public virtual bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
+		return false;
+	}
+}

@@ -1,0 +1,8 @@
+public enum BlockFace {
+	Top,
+	Bottom,
+	North,
+	West,
+	South,
+	East
+}

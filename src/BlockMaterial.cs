@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// What a block is made of; blocks of one material share the instance.
+/// </summary>
+public class BlockMaterial {
+	public static readonly Dictionary<string, BlockMaterial> materials = new Dictionary<string, BlockMaterial>();
+
+	public string name;
+
+	/// <summary>Water.</summary>
+	public bool fd0013;
+
+	/// <summary>May stand on farmland.</summary>
+	public bool fd001a;
+
+	/// <summary>Gives support to the block above.</summary>
+	public bool fd0030;
+}

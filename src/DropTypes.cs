@@ -1,0 +1,4 @@
+public enum DropTypes {
+	Harvest,
+	fd0065
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An item lying in the world.
+/// </summary>
+public class EntityItem : EntityAlive {
+	public InventoryField itemStack;
+}

@@ -1,0 +1,6 @@
+public enum EnumDamageSourceType {
+	FallingBlock,
+	Starve,
+	Fall,
+	Radiation
+}

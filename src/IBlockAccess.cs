@@ -1,0 +1,5 @@
+/// <summary>
+/// Read access to blocks, as the world gives it.
+/// </summary>
+public interface IBlockAccess {
+}

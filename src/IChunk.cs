@@ -1,0 +1,3 @@
+public interface IChunk {
+	EntityBlockCreationData GetBlockEntity(Vector3i _blockPos);
+}

@@ -1,0 +1,5 @@
+public interface IChunkProvider {
+	void OnUnloadChunk(Chunk _chunk);
+
+	void ReloadAllChunks();
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface INGuiButtonOnClick {
+	void NGuiButtonOnClick(Transform _t);
+}

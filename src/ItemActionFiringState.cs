@@ -1,0 +1,5 @@
+public enum ItemActionFiringState : byte {
+	Off,
+	Start,
+	Loop
+}

@@ -1,0 +1,2 @@
+public class ItemBlock : BaseBlock {
+}

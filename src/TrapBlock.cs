@@ -1,0 +1,2 @@
+public class TrapBlock : BaseBlock {
+}

@@ -1,0 +1,2 @@
+public class cl002f : BaseBlock {
+}

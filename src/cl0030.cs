@@ -1,0 +1,2 @@
+public class cl0030 : BaseBlock {
+}

@@ -1,0 +1,2 @@
+public class cl0031 : BaseBlock {
+}

@@ -1,0 +1,2 @@
+public class cl0034 : BaseBlock {
+}

@@ -1,0 +1,2 @@
+public class cl0036 : BaseBlock {
+}

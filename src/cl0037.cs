@@ -1,0 +1,2 @@
+public class cl0037 : BaseBlock {
+}

@@ -1,0 +1,2 @@
+public class cl0038 : BaseBlock {
+}

@@ -1,0 +1,2 @@
+public class cl0039 : BaseBlock {
+}
