@@ -208,7 +208,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 	/// </summary>
 	private void buildCraftingWindow() {
 		List<GameObject> parts = new List<GameObject>();
-		NGuiInvGridCrafting grid = addPart<NGuiInvGridCrafting>(null, "Crafting", parts);
+		NGuiInvGridCrafting grid = addPart<NGuiInvGridCrafting>(transform, "Crafting", parts);
 		grid.col = grid.row = 5;
 		Transform window = grid.transform;
 		NGuiInvGridCrafted crafted = addPart<NGuiInvGridCrafted>(window, "CraftedGrid", parts);

@@ -1,0 +1,254 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BlockTests {
+	private static BaseBlock blockAt(World _world, Vector3i _pos) {
+		return BaseBlock.fd0085[_world.GetBlock(_pos).prop0041];
+	}
+
+	[Fact]
+	public void CropsGrowToStageOneThenTurnIntoTheirBlock() {
+		using Game game = new Game();
+		foreach (string crop in new[] { "blueberryPlant", "blueberryCrop" }) {
+			Vector3i pos = new Vector3i(2, 4, 2);
+			game.World.SetBlockRPC(pos, Game.Block(crop));
+			Game.Frames(1);
+			Assert.Equal(crop, blockAt(game.World, pos).name);
+			Assert.Equal(1, game.World.GetBlock(pos).prop0042);
+			Game.Frames(1);
+			Assert.Equal("blueberryBush", blockAt(game.World, pos).name);
+		}
+	}
+
+	[Fact]
+	public void FenceGrowsTwoHighAndWaitsForRoomAbove() {
+		using Game game = new Game();
+		game.World.SetBlockRPC(new Vector3i(2, 5, 2), Game.Block("ground"));
+		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("fenceSapling"));
+		Game.Frames(3);
+		Assert.Equal(2, game.World.GetBlock(2, 4, 2).prop0042);
+		game.World.SetBlockRPC(new Vector3i(2, 5, 2), BlockValue.fd0028);
+		Game.Frames(4);
+		for (int y = 4; y <= 6; y++) {
+			Assert.Equal("fencePost", blockAt(game.World, new Vector3i(2, y, 2)).name);
+		}
+		Assert.Equal(new byte[] { 1, 1, 2 }, new[] { game.World.GetBlock(2, 4, 2).prop0047, game.World.GetBlock(2, 5, 2).prop0047, game.World.GetBlock(2, 6, 2).prop0047 });
+	}
+
+	[Fact]
+	public void FarmlandKeepsMoistNearWaterAndDriesAwayFromIt() {
+		using Game game = new Game();
+		Vector3i pos = new Vector3i(2, 3, 2);
+		game.World.SetBlockRPC(new Vector3i(6, 3, 2), Game.Block("water"));
+		game.World.SetBlockRPC(pos, Game.Block("farmland"));
+		Game.Frames(1);
+		Assert.Equal(7, game.World.GetBlock(pos).prop0042);
+		game.World.SetBlockRPC(new Vector3i(6, 3, 2), Game.Block("ground"));
+		Game.Frames(7);
+		Assert.Equal(0, game.World.GetBlock(pos).prop0042);
+		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("blueberryPlant"));
+		Game.Frames(1);
+		Assert.Equal("farmland", blockAt(game.World, pos).name);
+		game.World.SetBlockRPC(new Vector3i(2, 4, 2), BlockValue.fd0028);
+		Game.Frames(1);
+		Assert.Equal("ground", blockAt(game.World, pos).name);
+	}
+
+	[Fact]
+	public void FarmlandRevertsUnderABlockThatMayNotStandOnItAndUnderSteps() {
+		using Game game = new Game();
+		Vector3i pos = new Vector3i(2, 3, 2);
+		game.World.SetBlock(pos, Game.Block("farmland"));
+		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("blueberryBush"));
+		Assert.Equal("farmland", blockAt(game.World, pos).name);
+		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("ground"));
+		Assert.Equal("ground", blockAt(game.World, pos).name);
+
+		game.World.SetBlock(new Vector3i(2, 4, 2), BlockValue.fd0028);
+		game.World.SetBlock(pos, Game.Block("farmland"));
+		EntityAlive zombie = new EntityAlive();
+		game.World.AddEntity(zombie);
+		int steps = 0;
+		while (blockAt(game.World, pos).name == "farmland" && steps < 1000) {
+			zombie.SetPosition(new Vector3(2.5f, 4f, 2.5f));
+			steps++;
+		}
+		Assert.Equal("ground", blockAt(game.World, pos).name);
+	}
+
+	[Fact]
+	public void PickupColumnCarriesItsHeightAndGoesToTheBagWhenActivated() {
+		using Game game = new Game();
+		for (int y = 4; y <= 6; y++) {
+			game.World.SetBlockRPC(new Vector3i(2, y, 2), Game.Block("blueberryBush"));
+		}
+		Vector3i pos = new Vector3i(2, 6, 2);
+		BlockValue bush = game.World.GetBlock(pos);
+		Assert.Equal(new byte[] { 3, 3, 3 }, new[] { game.World.GetBlock(2, 4, 2).prop0042, game.World.GetBlock(2, 5, 2).prop0042, bush.prop0042 });
+		EntityPlayer2 player = game.World.GetLocalPlayer();
+		Assert.Equal("Press <{0}> to pick up 6 blueberries", blockAt(game.World, pos).GetActivationText(game.World, bush, pos, player));
+
+		// The bag and belt have room for 2 more blueberries only; the other 4 drop to the ground.
+		NGuiInvGridCrafting window = NGuiInvGridCrafting.Instance;
+		foreach (NGuiInvGrid grid in new[] { window.uiBag, window.uiQuickAccess }) {
+			for (int i = 0; i < grid.items.Length; i++) {
+				grid.items[i] = Game.Stack("coal", 64);
+			}
+		}
+		window.uiQuickAccess.items[7] = Game.Stack("blueberries", 62);
+		Assert.True(blockAt(game.World, pos).OnBlockActivatedCommand(0, game.World, pos, 0, bush, player));
+		Assert.Equal(64, window.uiQuickAccess.items[7].count);
+		Assert.Equal(0, game.World.GetBlock(pos).prop0041);
+		Assert.Equal(2, game.World.GetBlock(2, 5, 2).prop0042);
+		Assert.Contains(game.World.Entities.Values, e => e is EntityItem item && item.itemStack.count == 4);
+	}
+
+	[Fact]
+	public void PickupIsTakenByAPlayerWalkingIntoIt() {
+		using Game game = new Game();
+		Vector3i pos = new Vector3i(2, 4, 2);
+		game.World.SetBlockRPC(pos, Game.Block("blueberryBush"));
+		EntityAlive zombie = new EntityAlive();
+		game.World.AddEntity(zombie);
+		zombie.SetPosition(new Vector3(2.5f, 4f, 2.5f));
+		Assert.Equal("blueberryBush", blockAt(game.World, pos).name);
+		game.World.GetLocalPlayer().SetPosition(new Vector3(2.5f, 4f, 2.5f));
+		Assert.Equal(0, game.World.GetBlock(pos).prop0041);
+		Assert.Contains(game.World.Entities.Values, e => e is EntityItem item && item.itemStack.itemValue.Equals(ItemBase.GetItem("blueberries")) && item.itemStack.count == 2);
+	}
+
+	[Fact]
+	public void UnsupportedBlockTakesAVariantAndBreaksWhenItsSupportGoes() {
+		using Game game = new Game();
+		Vector3i pos = new Vector3i(2, 4, 2);
+		HashSet<int> variants = new HashSet<int>();
+		for (int i = 0; i < 100; i++) {
+			game.World.PlaceBlock(pos, Game.Block("rubble"), game.World.GetLocalPlayer());
+			variants.Add(game.World.GetBlock(pos).prop0042);
+		}
+		Assert.True(variants.Count > 1 && variants.Min() >= 0 && variants.Max() <= 14);
+		game.World.SetBlockRPC(new Vector3i(2, 3, 2), Game.Block("fencePost"));
+		Assert.Equal("rubble", blockAt(game.World, pos).name);
+		game.World.DestroyBlock(new Vector3i(2, 3, 2), game.World.GetLocalPlayerId());
+		Assert.Equal(0, game.World.GetBlock(pos).prop0041);
+	}
+
+	[Fact]
+	public void EntitiesBounceOnPadsAndSlowInWebs() {
+		using Game game = new Game();
+		game.World.SetBlockRPC(new Vector3i(2, 3, 2), Game.Block("bouncePad"));
+		game.World.SetBlockRPC(new Vector3i(5, 4, 5), Game.Block("web"));
+		EntityAlive zombie = new EntityAlive { fd00a6 = 7f };
+		game.World.AddEntity(zombie);
+		zombie.SetPosition(new Vector3(2.5f, 4f, 2.5f));
+		Assert.Equal(3f, zombie.fd009b.y);
+		zombie.SetPosition(new Vector3(5.5f, 4f, 5.5f));
+		Assert.Equal(2f, zombie.fd00a6);
+		zombie.SetPosition(new Vector3(5.5f, 4f, 5.5f));
+		Assert.Equal(0f, zombie.fd00a6);
+		// Beside the web's inset box, the entity is not slowed.
+		zombie.fd00a6 = 7f;
+		zombie.SetPosition(new Vector3(4.66f, 4f, 5.5f));
+		Assert.Equal(7f, zombie.fd00a6);
+		Assert.True(BaseBlock.fd0085[Game.Block("torchHolder").prop0041].IsAttachable());
+	}
+
+	[Fact]
+	public void DoorGivesItsLowerHalfToTheOwnerAndTellsWhoMayUseIt() {
+		using Game game = new Game();
+		// The upper half's placer becomes the owner of the lower half's tile entity.
+		EntityPlayer2 stranger = game.World.GetLocalPlayer();
+		EntityPlayer2 owner = new EntityPlayer2 { EntityName = "Owner" };
+		game.World.PlaceBlock(new Vector3i(2, 4, 2), Game.Block("door"), stranger);
+		game.World.PlaceBlock(new Vector3i(2, 5, 2), Game.Block("door"), owner);
+		Vector3i upper = new Vector3i(2, 5, 2);
+		BaseBlock door = blockAt(game.World, upper);
+		Assert.Equal("Press <{0}> to use", door.GetActivationText(game.World, game.World.GetBlock(upper), upper, owner));
+		Assert.Equal("No Access", door.GetActivationText(game.World, game.World.GetBlock(upper), upper, stranger));
+		game.World.PlaceBlock(new Vector3i(5, 4, 5), Game.Block("windowDoor"), owner);
+		Assert.Null(door.GetActivationText(game.World, Game.Block("windowDoor"), new Vector3i(5, 4, 5), owner));
+		game.World.ChunkClusters[0].GetChunkSync(WorldChunkCache.MakeChunkKey(0, 0)).tileEntities.Clear();
+		Assert.Equal(string.Empty, door.GetActivationText(game.World, game.World.GetBlock(upper), upper, owner));
+	}
+
+	[Fact]
+	public void LightSwitchTogglesItsLightInTheEditorOnly() {
+		using Game game = new Game();
+		Vector3i pos = new Vector3i(2, 4, 2);
+		game.World.SetBlockRPC(pos, Game.Block("lightSwitch"));
+		Assert.True(Game.FramesUntil(() => game.World.ChunkClusters[0].DisplayedChunkGameObjects.ContainsKey(WorldChunkCache.MakeChunkKey(0, 0))));
+		BaseBlock lightSwitch = blockAt(game.World, pos);
+		EntityPlayer2 player = game.World.GetLocalPlayer();
+		Assert.Null(lightSwitch.GetActivationText(game.World, game.World.GetBlock(pos), pos, player));
+		Assert.False(lightSwitch.OnBlockActivatedCommand(0, game.World, pos, 0, game.World.GetBlock(pos), player));
+		Assert.False(lightSwitch.OnBlockActivated(game.World, pos, 0, game.World.GetBlock(pos), player));
+		GameManager.IsEditMode = true;
+		try {
+			Assert.Equal("Switch light on", lightSwitch.GetActivationText(game.World, game.World.GetBlock(pos), pos, player));
+			Assert.Equal(0, lightSwitch.GetLightValue(game.World.GetBlock(pos)));
+			Assert.True(lightSwitch.OnBlockActivated(game.World, pos, 0, game.World.GetBlock(pos), player));
+			Assert.Equal(2, game.World.GetBlock(pos).prop0042);
+			Assert.Equal(15, lightSwitch.GetLightValue(game.World.GetBlock(pos)));
+			Assert.True(game.World.GetChunkSync(0, 0, 0).GetBlockEntity(pos).transform.Find("Light").GetComponent<LightLOD>().bSwitchedOn);
+			Assert.Equal("Switch light off", lightSwitch.GetActivationText(game.World, game.World.GetBlock(pos), pos, player));
+		} finally {
+			GameManager.IsEditMode = false;
+		}
+	}
+
+	[Fact]
+	public void ContainersAndCampfiresHoldTheirTileEntityAndAskTheServerForTheLock() {
+		using Game game = new Game();
+		EntityPlayer2 player = game.World.GetLocalPlayer();
+		foreach (string name in new[] { "chest", "campfire" }) {
+			Vector3i pos = new Vector3i(2, 4, 2);
+			game.World.SetBlockRPC(pos, Game.Block(name));
+			TileEntity tileEntity = game.World.GetTileEntity(pos);
+			Assert.IsType(name == "chest" ? typeof(LockedTileEntity) : typeof(TileEntityCampfire), tileEntity);
+			BaseBlock block = blockAt(game.World, pos);
+			Assert.True(block.OnBlockActivatedCommand(0, game.World, pos, 0, game.World.GetBlock(pos), player));
+			Assert.Equal(player.fd0087, game.gm.lockedTileEntities[tileEntity]);
+
+			game.World.SetBlockRPC(pos, Game.Block(name, 1));
+			Assert.Equal(15, block.GetLightValue(game.World.GetBlock(pos)));
+			Assert.True(game.gm.HasBlockParticleEffect(pos));
+			game.World.SetBlockRPC(pos, Game.Block(name, 0));
+			Assert.Equal(0, block.GetLightValue(game.World.GetBlock(pos)));
+			Assert.False(game.gm.HasBlockParticleEffect(pos));
+
+			game.World.DestroyBlock(pos, player.fd0087);
+			Assert.Null(game.World.GetTileEntity(pos));
+		}
+	}
+
+	[Fact]
+	public void PowerBlocksReadTheirLevelAndTickWithWater() {
+		using Game game = new Game();
+		PowerLevelBlock wire = (PowerLevelBlock)BaseBlock.fd0085[Game.Block("wire").prop0041];
+		PowerLevelBlock pump = (PowerLevelBlock)BaseBlock.fd0085[Game.Block("pump").prop0041];
+		Assert.Equal(9, wire.GetPowerLevel((GameWorld)game.World, 0, 0, 0, Game.Block("wire", 9)));
+		Assert.Equal(0, wire.GetPowerLevel((IBlockAccess)game.World, 0, 0, 0, Game.Block("wire", 9)));
+		Assert.Equal(5, wire.GetPowerLevel((IBlockAccess)game.World, 0, 0, 0, Game.Block("wire", 5)));
+		Assert.Equal(-1, wire.GetPowerLevel((GameWorld)game.World, 0, 0, 0, Game.Block("pump", 5)));
+		Assert.Equal(-1, wire.GetPowerLevel((IBlockAccess)game.World, 0, 0, 0, Game.Block("pump", 5)));
+		Assert.Equal(0, wire.GetTickRate());
+		Assert.Equal(40, pump.GetTickRate());
+		Assert.False(wire.CanCross(Game.Block("wire"), BlockFace.Top));
+	}
+
+	[Fact]
+	public void SettingABlockTellsItsNeighboursAndBringsItsTileEntity() {
+		using Game game = new Game();
+		Vector3i pos = new Vector3i(2, 4, 2);
+		game.World.SetBlockRPC(new Vector3i(2, 5, 2), Game.Block("blueberryBush"));
+		game.World.SetBlockRPC(pos, Game.Block("blueberryBush"));
+		Assert.Equal(2, game.World.GetBlock(2, 5, 2).prop0042);
+		game.World.SetBlockRPC(pos, Game.Block("door"));
+		Assert.IsType<LockedTileEntity>(game.World.GetTileEntity(pos));
+		Assert.Equal(1, game.World.GetBlock(2, 5, 2).prop0042);
+		game.World.SetBlockRPC(pos, BlockValue.fd0028);
+		Assert.Null(game.World.GetTileEntity(pos));
+	}
+}
