@@ -20,7 +20,7 @@ public class ItemBase {
 	public int Weight;
 
 	public static ItemValue GetItem(string _name) {
-		int type = System.Array.FindIndex(list, i => i?.name == _name);
+		int type = System.Array.FindIndex(list, i => i != null && i.name == _name);
 		return type < 0 ? ItemValue.None : new ItemValue(type);
 	}
 

@@ -218,8 +218,8 @@ public class TileEntityCampfire : TileEntity
                 this.isCooking = false;
             }
         }
-        // This is integer division: 39 elapsed ticks take 1 off the timer, and 19 take none.
-        this.cookingTimeLeft -= elapsedTicks / 20;
+        // The timer counts seconds, 20 ticks each: 10 elapsed ticks take 0.5 off it.
+        this.cookingTimeLeft -= elapsedTicks / 20f;
         return true;
     }
 
