@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class NetworkTests {
+	/// <summary>A server, and a client that has connected to it and has its player.</summary>
+	private sealed class Ends : IDisposable {
+		public readonly Game server = new Game(true);
+
+		public readonly Game client = new Game(false);
+
+		public Ends() {
+			Assert.True(Game.FramesUntil(() => client.World.localPlayer != null));
+		}
+
+		public EntityPlayer2 ClientPlayer {
+			get { return (EntityPlayer2)server.World.GetEntity(client.World.GetLocalPlayerId()); }
+		}
+
+		public void Dispose() {
+			client.Dispose();
+			server.Dispose();
+		}
+	}
+
+	private static byte[] bytes(NetPackage _package) {
+		MemoryStream stream = new MemoryStream();
+		_package.Write(new BinaryWriter(stream));
+		return stream.ToArray();
+	}
+
+	[Fact]
+	public void EveryPackageReadsBackAsItWasWritten() {
+		using Game game = new Game();
+		Chunk chunk = game.World.ChunkClusters[0].GetChunkSync(WorldChunkCache.MakeChunkKey(0, 0));
+		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("chest"));
+		PersistentPlayerData player = new PersistentPlayerData { PlayerId = "player:A" };
+		player.ACL.Add("player:B");
+		PersistentPlayerList players = new PersistentPlayerList();
+		players.Players[player.PlayerId] = player;
+		game.World.SpawnPoints.Add(new Vector3i(1, 2, 3));
+		NetPackage[] packages = {
+			new AddScorePacket(1, 2, 3, 4), new BlockInfoPacket(BlockInfoData.Instance), new ChunkClusterInfoPacket(0, game.World.ChunkClusters[0]),
+			new ChunkSend(chunk), new RemoveChunkPacket(chunk.Key), new ClientInfoPacket(), new ConfigFilePacket("a.xml", new byte[] { 1, 2 }),
+			new GameStatsPacket(GameStats.Instance), new ItemActionEffectsPacket(1, 2, 3, ItemActionFiringState.Loop, new Vector3(1f, 2f, 3f), new Vector3(0f, 1f, 0f)),
+			new PersistentPlayerDataPacket(player, null, EnumPersistentPlayerDataReason.Login),
+			new PlayerDataPacket(7, game.World.GetLocalPlayer()), new PlayerDeniedPacket("full"), new PlayerDisconnectPacket(7, game.World.GetLocalPlayer()),
+			new HordeEventPacket(AIDirector.HordeEvent.Spawn, new Vector3(1f, 2f, 3f), 50f), new PlayerIdPacket(5, 1, new PlayerDataFile()), new RecipesListPacket(),
+			new SpawnPlayerPacket(7, "A", "EntityPlayer2", "skin", 3), new SetBlockPacket(player, new List<BlockChangeInfo> { new BlockChangeInfo(new Vector3i(1, 2, 3), Game.Block("door", 4)) }),
+			new TEUnlockPacket(1, 2, 3, 4), new WorldInfoPacket("Survival", "Flat", "Game", players),
+			new WorldSpawnPointsPacket(game.World.SpawnPoints)
+		};
+		foreach (NetPackage package in packages) {
+			byte[] written = bytes(package);
+			NetPackage read = NetPackage.NetPackageManager.ReadPackage(new BinaryReader(new MemoryStream(written)));
+			Assert.Equal(package.GetType(), read.GetType());
+			Assert.Equal(written, bytes(read));
+		}
+	}
+
+	[Fact]
+	public void AClientIsGivenItsPlayerTheWorldAndTheGamesData() {
+		using Ends ends = new Ends();
+		EntityPlayer2 player = ends.ClientPlayer;
+		Assert.Equal("Player", player.EntityName);
+		Assert.Equal(player.fd0087, ends.server.gm.connectionManager.GetEntityIdForClientId(ends.client.gm.connectionManager.networkPlayer.id));
+		Assert.NotNull(NGuiInvGridCrafting.Instance.uiBag);
+		Assert.Equal("Survival", ends.client.gm.gameMode);
+		Assert.Equal(ends.server.World.ChunkClusters[0].BlockSize, ends.client.World.ChunkClusters[0].BlockSize);
+		Assert.Equal(BlockInfoData.Instance, ends.client.World.BlockInfo);
+		Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Data", "Config", "recipes.xml")), ends.client.gm.configFiles["recipes.xml"]);
+		Assert.True(ends.client.gm.persistentPlayers.Players.ContainsKey("player:Player"));
+
+		ends.server.World.SpawnPoints.Add(new Vector3i(1, 4, 1));
+		ends.server.gm.connectionManager.SendToAllConnectedClients(0, new WorldSpawnPointsPacket(ends.server.World.SpawnPoints));
+		ends.server.gm.connectionManager.SendToAllConnectedClients(0, new RecipesListPacket());
+		CraftingManager.ClearAllRecipes();
+		Game.Frames(1);
+		Assert.Equal(new Vector3i(1, 4, 1), Assert.Single(ends.client.World.SpawnPoints));
+		Assert.Equal(5, CraftingManager.GetAllRecipes().Length);
+	}
+
+	[Fact]
+	public void GameStatsFromTheServerAreApplied() {
+		using Ends ends = new Ends();
+		try {
+			GameStats.SetInt(EnumGameStats.CraftTimer, 2);
+			ends.server.gm.connectionManager.SendToAllConnectedClients(0, new GameStatsPacket(GameStats.Instance));
+			GameStats.SetInt(EnumGameStats.CraftTimer, 1);
+			Game.Frames(1);
+			Assert.Equal(2, GameStats.GetInt(EnumGameStats.CraftTimer));
+		} finally {
+			GameStats.SetInt(EnumGameStats.CraftTimer, 1);
+		}
+	}
+
+	[Fact]
+	public void BlockChangesGoThroughTheServerToEveryClient() {
+		using Ends ends = new Ends();
+		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).prop0041 != 0));
+		ends.client.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("door"));
+		Assert.Equal(0, ends.client.World.GetBlock(2, 4, 2).prop0041);
+		Game.Frames(2);
+		Assert.Equal(Game.Block("door"), ends.server.World.GetBlock(2, 4, 2));
+		Assert.Equal(Game.Block("door"), ends.client.World.GetBlock(2, 4, 2));
+		Assert.IsType<LockedTileEntity>(ends.client.World.GetTileEntity(new Vector3i(2, 4, 2)));
+	}
+
+	[Fact]
+	public void TileEntityStateAndUnlocksReachTheServer() {
+		using Ends ends = new Ends();
+		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).prop0041 != 0));
+		Vector3i pos = new Vector3i(2, 4, 2);
+		ends.server.World.SetBlockRPC(pos, Game.Block("campfire"));
+		Game.Frames(1);
+		TileEntityCampfire campfire = (TileEntityCampfire)ends.client.World.GetTileEntity(pos);
+		campfire.SetFuel(new[] { Game.Stack("coal", 2), default(InventoryField), default(InventoryField) });
+		ends.client.gm.connectionManager.SendToServer(new TileEntityPacket(campfire));
+		TileEntityCampfire onServer = (TileEntityCampfire)ends.server.World.GetTileEntity(pos);
+		ends.server.gm.TELockServer(pos.x, pos.y, pos.z, EntityAlive.InvalidEntityId, ends.ClientPlayer.fd0087);
+		ends.client.gm.connectionManager.SendToServer(new TEUnlockPacket(pos.x, pos.y, pos.z, EntityAlive.InvalidEntityId));
+		Game.Frames(1);
+		Assert.Equal(ItemBase.GetItem("coal"), onServer.GetBurningItemValue());
+		Assert.Empty(ends.server.gm.lockedTileEntities);
+	}
+
+	[Fact]
+	public void ScoresPingsHordesAndItemEffectsReachThePlayers() {
+		using Ends ends = new Ends();
+		EntityPlayerLocal player = ends.client.World.localPlayer;
+		player.pingToServer = -1;
+		ConnectionManager server = ends.server.gm.connectionManager;
+		server.SendToAllConnectedClients(0, new AddScorePacket(player.fd0087, 2, 1, 0));
+		server.SendToAllConnectedClients(0, new HordeEventPacket(AIDirector.HordeEvent.Warning, new Vector3(500f, 4f, 500f), 50f));
+		server.SendToAllConnectedClients(0, new HordeEventPacket(AIDirector.HordeEvent.Spawn, player.GetPosition(), 50f));
+		ends.client.gm.connectionManager.SendToServer(new ItemActionEffectsPacket(player.fd0087, 0, 1, ItemActionFiringState.Start, Vector3.zero, Vector3.zero));
+		Game.Frames(21);
+		Assert.Equal(2, player.KilledZombies);
+		Assert.Equal(1, player.KilledPlayers);
+		Assert.True(player.pingToServer >= 0);
+		Assert.Equal(new[] { player.fd0087 + ":Horde/Spawn", player.fd0087 + ":ItemAction1/Start" }, ends.client.World.audioManager.played);
+		Assert.Contains(player.fd0087 + ":ItemAction1/Start", ends.server.World.audioManager.played);
+	}
+
+	[Fact]
+	public void PersistentPlayersLogInAndChangeTheirAllowances() {
+		using Ends ends = new Ends();
+		ConnectionManager server = ends.server.gm.connectionManager;
+		PersistentPlayerData a = new PersistentPlayerData { PlayerId = "player:A" };
+		PersistentPlayerData b = new PersistentPlayerData { PlayerId = "player:B" };
+		server.SendToAllConnectedClients(0, new PersistentPlayerDataPacket(a, null, EnumPersistentPlayerDataReason.Login));
+		server.SendToAllConnectedClients(0, new PersistentPlayerDataPacket(b, null, EnumPersistentPlayerDataReason.New));
+		server.SendToAllConnectedClients(0, new PersistentPlayerDataPacket(a, "player:B", EnumPersistentPlayerDataReason.ACL_Invite));
+		Game.Frames(1);
+		Dictionary<string, PersistentPlayerData> players = ends.client.gm.persistentPlayers.Players;
+		Assert.Contains("player:A", players["player:B"].Invites);
+		server.SendToAllConnectedClients(0, new PersistentPlayerDataPacket(b, "player:A", EnumPersistentPlayerDataReason.ACL_AcceptedInvite));
+		Game.Frames(1);
+		Assert.Empty(players["player:B"].Invites);
+		Assert.Contains("player:A", players["player:B"].ACL);
+		Assert.Contains("player:B", players["player:A"].ACL);
+		server.SendToAllConnectedClients(0, new PersistentPlayerDataPacket(a, "player:B", EnumPersistentPlayerDataReason.ACL_Removed));
+		Game.Frames(1);
+		Assert.Empty(players["player:A"].ACL);
+		Assert.Empty(players["player:B"].ACL);
+	}
+
+	[Fact]
+	public void APlayerLeavingIsSavedAndDropped() {
+		Ends ends = new Ends();
+		using Game server = ends.server;
+		EntityPlayer2 player = ends.ClientPlayer;
+		ends.client.World.localPlayer.SetPosition(new Vector3(20f, 4f, 20f));
+		ends.client.gm.connectionManager.SendToServer(new PlayerDataPacket(ends.client.gm.connectionManager.networkPlayer.id, ends.client.World.localPlayer));
+		Game.Frames(1);
+		Assert.Equal(new Vector3(20f, 4f, 20f), server.gm.playerDataFiles["Player"].position);
+		ends.client.Dispose();
+		Game.Frames(1);
+		Assert.Null(server.World.GetEntity(player.fd0087));
+		Assert.Empty(server.gm.connectionManager.clients);
+	}
+
+	[Fact]
+	public void ADenialEndsTheClientsGame() {
+		using Ends ends = new Ends();
+		ends.server.gm.connectionManager.SendToAllConnectedClients(0, new PlayerDeniedPacket("The server is full"));
+		Game.Frames(1);
+		Assert.False(ends.client.gm);
+	}
+}
