@@ -195,8 +195,9 @@ public class BaseBlock {
 		return new BlockActivationCommand[0];
 	}
 
+	/// <summary>Any command activates the block.</summary>
 	public virtual bool OnBlockActivatedCommand(int _indexInBlockActivationCommands, GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
-		return false;
+		return OnBlockActivated(_world, _blockPos, _cIdx, _blockValue, _player);
 	}
 
 	public virtual bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {

@@ -130,6 +130,20 @@ public class World : GameWorld, IBlockAccess {
 		SetBlockRPC(_blockPos, BlockValue.fd0028);
 	}
 
+	/// <summary>
+	/// A player's use key on a block that offers activation, with the command chosen among the
+	/// block's enabled ones. Returns whether the block did something.
+	/// </summary>
+	public bool ActivateBlock(Vector3i _blockPos, int _commandIdx, EntityPlayer2 _player) {
+		BlockValue blockValue = GetBlock(_blockPos);
+		BaseBlock block = BaseBlock.fd0085[blockValue.prop0041];
+		BlockActivationCommand[] commands = block.GetBlockActivationCommands(this, blockValue, _blockPos, _player);
+		if (block.GetActivationText(this, blockValue, _blockPos, _player) == null || _commandIdx < commands.Length && !commands[_commandIdx].enabled) {
+			return false;
+		}
+		return block.OnBlockActivatedCommand(_commandIdx, this, _blockPos, 0, blockValue, _player);
+	}
+
 	public override TileEntity GetTileEntity(Vector3i _blockPos) {
 		return getChunk(_blockPos.x, _blockPos.y, _blockPos.z)?.GetTileEntity(new Vector3i(md0034(_blockPos.x), _blockPos.y, md0034(_blockPos.z)));
 	}

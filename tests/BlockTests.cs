@@ -98,7 +98,7 @@ public class BlockTests {
 			}
 		}
 		window.uiQuickAccess.items[7] = Game.Stack("blueberries", 62);
-		Assert.True(blockAt(game.World, pos).OnBlockActivatedCommand(0, game.World, pos, 0, bush, player));
+		Assert.True(game.World.ActivateBlock(pos, 0, player));
 		Assert.Equal(64, window.uiQuickAccess.items[7].count);
 		Assert.Equal(0, game.World.GetBlock(pos).prop0041);
 		Assert.Equal(2, game.World.GetBlock(2, 5, 2).prop0042);
@@ -182,13 +182,13 @@ public class BlockTests {
 		BaseBlock lightSwitch = blockAt(game.World, pos);
 		EntityPlayer2 player = game.World.GetLocalPlayer();
 		Assert.Null(lightSwitch.GetActivationText(game.World, game.World.GetBlock(pos), pos, player));
-		Assert.False(lightSwitch.OnBlockActivatedCommand(0, game.World, pos, 0, game.World.GetBlock(pos), player));
+		Assert.False(game.World.ActivateBlock(pos, 0, player));
 		Assert.False(lightSwitch.OnBlockActivated(game.World, pos, 0, game.World.GetBlock(pos), player));
 		GameManager.IsEditMode = true;
 		try {
 			Assert.Equal("Switch light on", lightSwitch.GetActivationText(game.World, game.World.GetBlock(pos), pos, player));
 			Assert.Equal(0, lightSwitch.GetLightValue(game.World.GetBlock(pos)));
-			Assert.True(lightSwitch.OnBlockActivated(game.World, pos, 0, game.World.GetBlock(pos), player));
+			Assert.True(game.World.ActivateBlock(pos, 0, player));
 			Assert.Equal(2, game.World.GetBlock(pos).prop0042);
 			Assert.Equal(15, lightSwitch.GetLightValue(game.World.GetBlock(pos)));
 			Assert.True(game.World.GetChunkSync(0, 0, 0).GetBlockEntity(pos).transform.Find("Light").GetComponent<LightLOD>().bSwitchedOn);
@@ -208,7 +208,7 @@ public class BlockTests {
 			TileEntity tileEntity = game.World.GetTileEntity(pos);
 			Assert.IsType(name == "chest" ? typeof(LockedTileEntity) : typeof(TileEntityCampfire), tileEntity);
 			BaseBlock block = blockAt(game.World, pos);
-			Assert.True(block.OnBlockActivatedCommand(0, game.World, pos, 0, game.World.GetBlock(pos), player));
+			Assert.True(game.World.ActivateBlock(pos, 0, player));
 			Assert.Equal(player.fd0087, game.gm.lockedTileEntities[tileEntity]);
 
 			game.World.SetBlockRPC(pos, Game.Block(name, 1));
