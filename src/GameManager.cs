@@ -62,6 +62,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 
 	private void Awake() {
 		isServer = Network.isServer;
+		// The registries are the process's: the first start loads them, for every end of a game.
 		if (ItemBase.list.Length == 0) {
 			loadData();
 		}
@@ -85,6 +86,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 	}
 
 	private void Update() {
+		// This end takes the wire while it runs, as each end of a game has its own machine.
 		Network.isServer = isServer;
 		SingletonMonoBehaviour<ConnectionManager>.Instance = connectionManager;
 		connectionManager.ProcessPackages(World, this);
