@@ -6,8 +6,6 @@ using System.Collections.Generic;
 public class BlockMaterial {
 	public static readonly Dictionary<string, BlockMaterial> materials = new Dictionary<string, BlockMaterial>();
 
-	public string name;
-
 	/// <summary>Water.</summary>
 	public bool fd0013;
 

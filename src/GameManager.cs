@@ -128,7 +128,6 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 		XElement blocks = XDocument.Load(Path.Combine(configDir, "blocks.xml")).Root;
 		foreach (XElement material in blocks.Elements("material")) {
 			BlockMaterial.materials[(string)material.Attribute("name")] = new BlockMaterial {
-				name = (string)material.Attribute("name"),
 				fd0013 = (bool?)material.Attribute("water") ?? false,
 				fd001a = (bool?)material.Attribute("farmland") ?? false,
 				fd0030 = (bool?)material.Attribute("support") ?? false
