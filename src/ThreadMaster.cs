@@ -15,9 +15,15 @@ public static class ThreadMaster {
 		return thread;
 	}
 
+	/// <summary>
+	/// An ending thread takes itself out; a newer thread of the same name stays.
+	/// </summary>
 	public static void Remove(string _name) {
 		lock (Threads) {
-			Threads.Remove(_name);
+			Thread thread;
+			if (Threads.TryGetValue(_name, out thread) && thread == Thread.CurrentThread) {
+				Threads.Remove(_name);
+			}
 		}
 	}
 }
