@@ -1,5 +1,5 @@
 /// <summary>
-/// A plant; one that can grow grows a stage on each tick while CanGrow allows it.
+/// A plant; one that can grow grows a stage on each of its ticks while CanGrow allows it.
 /// </summary>
 public class DecorBlock : BaseBlock {
 	public DecorBlock() {

@@ -6,7 +6,10 @@ using UnityEngine;
 /// client a block change goes to the server, which makes it and passes it on to its clients.
 /// </summary>
 public class World : GameWorld, IBlockAccess {
-	private static readonly Vector3i[] neighbors = { new Vector3i(1, 0, 0), new Vector3i(-1, 0, 0), new Vector3i(0, 1, 0), new Vector3i(0, -1, 0), new Vector3i(0, 0, 1), new Vector3i(0, 0, -1) };
+	private static readonly Vector3i[] neighbors = { new Vector3i(1, 0, 0), new Vector3i(-1, 0, 0), new Vector3i(0, 1, 0), new Vector3i(0, -1, 0), new Vector3i(0, 0, 1), new Vector3i(0, 0, -1), new Vector3i(0, 0, 0) };
+
+	/// <summary>A randomly ticked block gets UpdateTick once in this many world ticks on average.</summary>
+	private const int randomTickChance = 20;
 
 	public List<ChunkCluster> ChunkClusters = new List<ChunkCluster>();
 
@@ -86,7 +89,7 @@ public class World : GameWorld, IBlockAccess {
 	/// <summary>
 	/// Sets the block here and tells the blocks: when the type changes the old one is removed from
 	/// its chunk and the new one added, then the new one hears of the change, then the six
-	/// neighbours. Setting the value that is there already changes nothing.
+	/// neighbours and the block itself as its own neighbour. Setting the value that is there already changes nothing.
 	/// </summary>
 	public void SetBlock(Vector3i _blockPos, BlockValue _blockValue) {
 		Chunk chunk = getChunk(_blockPos.x, _blockPos.y, _blockPos.z);
@@ -214,8 +217,9 @@ public class World : GameWorld, IBlockAccess {
 	}
 
 	/// <summary>
-	/// One world tick: on the server the randomly ticked blocks, and the blocks whose tick rate
-	/// divides the world time, get UpdateTick; everywhere the tile entities do.
+	/// One world tick: on the server the blocks whose tick rate divides the world time, and at
+	/// random the randomly ticked blocks without a tick rate, get UpdateTick; everywhere the tile
+	/// entities do.
 	/// </summary>
 	public void Tick() {
 		ulong worldTime = GameClock.Instance.fd000f;
@@ -225,7 +229,7 @@ public class World : GameWorld, IBlockAccess {
 					BlockValue blockValue = chunk.GetBlock(pos.x, pos.y, pos.z);
 					BaseBlock block = BaseBlock.fd0085[blockValue.prop0041];
 					int tickRate = block.GetTickRate();
-					if (block.isRandomlyTick || tickRate > 0 && worldTime % (ulong)tickRate == 0) {
+					if (tickRate > 0 ? worldTime % (ulong)tickRate == 0 : block.isRandomlyTick && rand.Next(randomTickChance) == 0) {
 						block.UpdateTick(this, new Vector3i(chunk.X * Chunk.Size + pos.x, pos.y, chunk.Z * Chunk.Size + pos.z), blockValue);
 					}
 				}

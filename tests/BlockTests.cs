@@ -14,11 +14,9 @@ public class BlockTests {
 		foreach (string crop in new[] { "blueberryPlant", "blueberryCrop" }) {
 			Vector3i pos = new Vector3i(2, 4, 2);
 			game.World.SetBlockRPC(pos, Game.Block(crop));
-			Game.Frames(1);
+			Assert.True(Game.TicksUntil(() => game.World.GetBlock(pos).prop0042 == 1) > 0);
 			Assert.Equal(crop, blockAt(game.World, pos).name);
-			Assert.Equal(1, game.World.GetBlock(pos).prop0042);
-			Game.Frames(1);
-			Assert.Equal("blueberryBush", blockAt(game.World, pos).name);
+			Assert.True(Game.TicksUntil(() => blockAt(game.World, pos).name == "blueberryBush") > 0);
 		}
 	}
 
@@ -27,10 +25,11 @@ public class BlockTests {
 		using Game game = new Game();
 		game.World.SetBlockRPC(new Vector3i(2, 5, 2), Game.Block("ground"));
 		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("fenceSapling"));
-		Game.Frames(3);
+		Assert.True(Game.TicksUntil(() => game.World.GetBlock(2, 4, 2).prop0042 == 2) > 0);
+		Game.Frames(200);
 		Assert.Equal(2, game.World.GetBlock(2, 4, 2).prop0042);
 		game.World.SetBlockRPC(new Vector3i(2, 5, 2), BlockValue.fd0028);
-		Game.Frames(4);
+		Assert.True(Game.TicksUntil(() => blockAt(game.World, new Vector3i(2, 6, 2)).name == "fencePost") > 0);
 		for (int y = 4; y <= 6; y++) {
 			Assert.Equal("fencePost", blockAt(game.World, new Vector3i(2, y, 2)).name);
 		}
@@ -43,17 +42,15 @@ public class BlockTests {
 		Vector3i pos = new Vector3i(2, 3, 2);
 		game.World.SetBlockRPC(new Vector3i(6, 3, 2), Game.Block("water"));
 		game.World.SetBlockRPC(pos, Game.Block("farmland"));
-		Game.Frames(1);
-		Assert.Equal(7, game.World.GetBlock(pos).prop0042);
+		Assert.True(Game.TicksUntil(() => game.World.GetBlock(pos).prop0042 == 7) > 0);
 		game.World.SetBlockRPC(new Vector3i(6, 3, 2), Game.Block("ground"));
-		Game.Frames(7);
-		Assert.Equal(0, game.World.GetBlock(pos).prop0042);
-		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("blueberryPlant"));
-		Game.Frames(1);
+		// Randomly ticked, it dries over many ticks.
+		Assert.True(Game.TicksUntil(() => game.World.GetBlock(pos).prop0042 == 0) > 10);
+		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("blueberryPlant", 2));
+		Game.Frames(200);
 		Assert.Equal("farmland", blockAt(game.World, pos).name);
 		game.World.SetBlockRPC(new Vector3i(2, 4, 2), BlockValue.fd0028);
-		Game.Frames(1);
-		Assert.Equal("ground", blockAt(game.World, pos).name);
+		Assert.True(Game.TicksUntil(() => blockAt(game.World, pos).name == "ground") > 0);
 	}
 
 	[Fact]
@@ -89,6 +86,18 @@ public class BlockTests {
 		Assert.Equal(new byte[] { 3, 3, 3 }, new[] { game.World.GetBlock(2, 4, 2).prop0042, game.World.GetBlock(2, 5, 2).prop0042, bush.prop0042 });
 		EntityPlayer2 player = game.World.GetLocalPlayer();
 		Assert.Equal("Press <{0}> to pick up 6 blueberries", blockAt(game.World, pos).GetActivationText(game.World, bush, pos, player));
+
+		// A lone bush, placed or grown from a plant, counts itself.
+		Vector3i placed = new Vector3i(5, 4, 5), grown = new Vector3i(7, 4, 7);
+		game.World.PlaceBlock(placed, Game.Block("blueberryBush"), player);
+		game.World.SetBlockRPC(grown, Game.Block("blueberryPlant", 1));
+		Assert.True(Game.TicksUntil(() => blockAt(game.World, grown).name == "blueberryBush") > 0);
+		foreach (Vector3i lone in new[] { placed, grown }) {
+			Assert.Equal("Press <{0}> to pick up 2 blueberries", blockAt(game.World, lone).GetActivationText(game.World, game.World.GetBlock(lone), lone, player));
+			Assert.True(game.World.ActivateBlock(lone, 0, player));
+			Assert.Equal(0, game.World.GetBlock(lone).prop0041);
+		}
+		Assert.Equal(4, NGuiInvGridCrafting.Instance.uiBag.items[0].count);
 
 		// The bag and belt have room for 2 more blueberries only; the other 4 drop to the ground.
 		NGuiInvGridCrafting window = NGuiInvGridCrafting.Instance;

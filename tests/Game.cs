@@ -56,6 +56,17 @@ public class Game : IDisposable {
 		return true;
 	}
 
+	/// <summary>Runs frames of one world tick each until the condition holds, for at most 2000; returns how many ran, or -1.</summary>
+	public static int TicksUntil(Func<bool> _condition) {
+		for (int ticks = 0; ticks <= 2000; ticks++) {
+			if (_condition()) {
+				return ticks;
+			}
+			Frames(1);
+		}
+		return -1;
+	}
+
 	public void Dispose() {
 		UnityEngine.Object.Destroy(gameObject);
 	}
