@@ -32,6 +32,8 @@ public class ChunkSend : NetPackage {
 			tileEntity.read(_reader);
 			chunk.AddTileEntity(tileEntity);
 		}
+		// The chunk is as the server has it, not changed at this end.
+		chunk.isModified = false;
 	}
 
 	public override void Write(BinaryWriter _writer) {

@@ -265,9 +265,14 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 	}
 
 	/// <summary>
-	/// Locks the tile entity for the player, unless another player has it locked.
+	/// Locks the tile entity for the player, unless another player has it locked; a client asks
+	/// the server.
 	/// </summary>
 	public void TELockServer(int _x, int _y, int _z, int _lootEntityId, int _entityIdThatOpenedIt) {
+		if (!isServer) {
+			connectionManager.SendToServer(new TELockPacket(_x, _y, _z, _lootEntityId, _entityIdThatOpenedIt));
+			return;
+		}
 		TileEntity tileEntity = getTileEntity(_x, _y, _z, _lootEntityId);
 		if (tileEntity != null && !lockedTileEntities.ContainsKey(tileEntity)) {
 			lockedTileEntities[tileEntity] = _entityIdThatOpenedIt;

@@ -37,6 +37,7 @@ public abstract class NetPackage {
 			RecipesList,
 			RequestToSpawnPlayer,
 			SetBlock,
+			TELockServer,
 			TEUnlockServer,
 			TileEntity,
 			WorldInfo,
@@ -67,6 +68,7 @@ public abstract class NetPackage {
 				case PackageType.RecipesList: package = new RecipesListPacket(); break;
 				case PackageType.RequestToSpawnPlayer: package = new SpawnPlayerPacket(); break;
 				case PackageType.SetBlock: package = new SetBlockPacket(); break;
+				case PackageType.TELockServer: package = new TELockPacket(); break;
 				case PackageType.TEUnlockServer: package = new TEUnlockPacket(); break;
 				case PackageType.TileEntity: package = new TileEntityPacket(); break;
 				case PackageType.WorldInfo: package = new WorldInfoPacket(); break;

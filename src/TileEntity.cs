@@ -15,6 +15,9 @@ public abstract class TileEntity {
 	/// <summary>Those who want to hear of each change.</summary>
 	public Action<TileEntity> listeners;
 
+	/// <summary>Whether a change waits for the world tick that sends it to the other ends.</summary>
+	public bool isChangeUnsent;
+
 	protected Chunk chunk;
 
 	protected TileEntity(Chunk _chunk) {
@@ -43,6 +46,7 @@ public abstract class TileEntity {
 	protected virtual void setModified() {
 		SetChunkModified();
 		NotifyListeners();
+		isChangeUnsent = true;
 	}
 
 	public void SetChunkModified() {

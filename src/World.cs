@@ -120,6 +120,10 @@ public class World : GameWorld, IBlockAccess {
 		BaseBlock block = BaseBlock.fd0085[_blockValue.prop0041];
 		_blockValue = block.GetPlacementValue(_blockValue, rand);
 		SetBlockRPC(_blockPos, _blockValue);
+		// A client's own world takes the block too, so that its tile entity takes the owner.
+		if (isRemote) {
+			SetBlock(_blockPos, _blockValue);
+		}
 		block.OnBlockPlacedBy(this, _blockPos, _blockValue, _player);
 		block.SetOwnerOnPlace(this, _blockPos, _blockValue, _player);
 	}
@@ -219,7 +223,8 @@ public class World : GameWorld, IBlockAccess {
 	/// <summary>
 	/// One world tick: on the server the blocks whose tick rate divides the world time, and at
 	/// random the randomly ticked blocks without a tick rate, get UpdateTick; everywhere the tile
-	/// entities do.
+	/// entities do, and a tile entity's change goes from a client to the server, or from the
+	/// server to its clients.
 	/// </summary>
 	public void Tick() {
 		ulong worldTime = GameClock.Instance.fd000f;
@@ -236,6 +241,14 @@ public class World : GameWorld, IBlockAccess {
 			}
 			foreach (TileEntity tileEntity in new List<TileEntity>(chunk.tileEntities.Values)) {
 				tileEntity.UpdateTick(this);
+				if (tileEntity.isChangeUnsent) {
+					tileEntity.isChangeUnsent = false;
+					if (isRemote) {
+						gameManager.connectionManager.SendToServer(new TileEntityPacket(tileEntity));
+					} else {
+						gameManager.connectionManager.SendToAllConnectedClients(1, new TileEntityPacket(tileEntity));
+					}
+				}
 			}
 		}
 	}

@@ -29,7 +29,7 @@ public class NetworkTests {
 			new PlayerDataPacket(7, game.World.GetLocalPlayer()), new PlayerDeniedPacket("full"), new PlayerDisconnectPacket(7, game.World.GetLocalPlayer()),
 			new HordeEventPacket(AIDirector.HordeEvent.Spawn, new Vector3(1f, 2f, 3f), 50f), new PlayerIdPacket(5, 1, new PlayerDataFile()), new RecipesListPacket(),
 			new SpawnPlayerPacket(7, "A", "EntityPlayer2", "skin", 3), new SetBlockPacket(player, new List<BlockChangeInfo> { new BlockChangeInfo(new Vector3i(1, 2, 3), Game.Block("door", 4)) }),
-			new TEUnlockPacket(1, 2, 3, 4), new WorldInfoPacket("Survival", "Flat", "Game", players),
+			new TELockPacket(1, 2, 3, 4, 5), new TEUnlockPacket(1, 2, 3, 4), new WorldInfoPacket("Survival", "Flat", "Game", players),
 			new WorldSpawnPointsPacket(game.World.SpawnPoints)
 		};
 		foreach (NetPackage package in packages) {
@@ -44,14 +44,14 @@ public class NetworkTests {
 	public void AClientIsGivenItsPlayerTheWorldAndTheGamesData() {
 		using Ends ends = new Ends();
 		EntityPlayer2 player = ends.ClientPlayer;
-		Assert.Equal("Player", player.EntityName);
+		Assert.Equal("Client", player.EntityName);
 		Assert.Equal(player.fd0087, ends.server.gm.connectionManager.GetEntityIdForClientId(ends.client.gm.connectionManager.networkPlayer.id));
 		Assert.NotNull(NGuiInvGridCrafting.Instance.uiBag);
 		Assert.Equal("Survival", ends.client.gm.gameMode);
 		Assert.Equal(ends.server.World.ChunkClusters[0].BlockSize, ends.client.World.ChunkClusters[0].BlockSize);
 		Assert.Equal(BlockInfoData.Instance, ends.client.World.BlockInfo);
 		Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Data", "Config", "recipes.xml")), ends.client.gm.configFiles["recipes.xml"]);
-		Assert.True(ends.client.gm.persistentPlayers.Players.ContainsKey("player:Player"));
+		Assert.True(ends.client.gm.persistentPlayers.Players.ContainsKey("player:Client"));
 
 		ends.server.World.SpawnPoints.Add(new Vector3i(1, 4, 1));
 		ends.server.gm.connectionManager.SendToAllConnectedClients(0, new WorldSpawnPointsPacket(ends.server.World.SpawnPoints));
@@ -89,21 +89,42 @@ public class NetworkTests {
 	}
 
 	[Fact]
-	public void TileEntityStateAndUnlocksReachTheServer() {
+	public void AClientsLocksReachTheServerAndTheServersTileEntitiesReachTheClient() {
 		using Ends ends = new Ends();
 		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).prop0041 != 0));
-		Vector3i pos = new Vector3i(2, 4, 2);
-		ends.server.World.SetBlockRPC(pos, Game.Block("campfire"));
+		Vector3i chest = new Vector3i(2, 4, 2), fire = new Vector3i(4, 4, 2);
+		ends.server.World.SetBlockRPC(chest, Game.Block("chest"));
+		ends.server.World.SetBlockRPC(fire, Game.Block("campfire"));
 		Game.Frames(1);
-		TileEntityCampfire campfire = (TileEntityCampfire)ends.client.World.GetTileEntity(pos);
-		campfire.SetFuel(new[] { Game.Stack("coal", 2), default(InventoryField), default(InventoryField) });
-		ends.client.gm.connectionManager.SendToServer(new TileEntityPacket(campfire));
-		TileEntityCampfire onServer = (TileEntityCampfire)ends.server.World.GetTileEntity(pos);
-		ends.server.gm.TELockServer(pos.x, pos.y, pos.z, EntityAlive.InvalidEntityId, ends.ClientPlayer.fd0087);
-		ends.client.gm.connectionManager.SendToServer(new TEUnlockPacket(pos.x, pos.y, pos.z, EntityAlive.InvalidEntityId));
+		Assert.True(ends.client.World.ActivateBlock(chest, 0, ends.client.World.localPlayer));
 		Game.Frames(1);
-		Assert.Equal(ItemBase.GetItem("coal"), onServer.GetBurningItemValue());
+		TileEntity onServer = ends.server.World.GetTileEntity(chest);
+		Assert.Equal(ends.ClientPlayer.fd0087, ends.server.gm.lockedTileEntities[onServer]);
+		// The server's own player is refused while the client's player has it.
+		Assert.True(ends.server.World.ActivateBlock(chest, 0, ends.server.World.localPlayer));
+		Assert.Equal(ends.ClientPlayer.fd0087, ends.server.gm.lockedTileEntities[onServer]);
+		ends.client.gm.connectionManager.SendToServer(new TEUnlockPacket(chest.x, chest.y, chest.z, EntityAlive.InvalidEntityId));
+		Game.Frames(1);
 		Assert.Empty(ends.server.gm.lockedTileEntities);
+
+		((TileEntityCampfire)ends.server.World.GetTileEntity(fire)).SetFuel(new[] { Game.Stack("coal", 2), default(InventoryField), default(InventoryField) });
+		TileEntityCampfire onClient = (TileEntityCampfire)ends.client.World.GetTileEntity(fire);
+		Assert.True(Game.TicksUntil(() => onClient.CanOperate(GameClock.Instance.fd000f)) > 0);
+		Assert.Equal(ItemBase.GetItem("coal"), onClient.GetBurningItemValue());
+	}
+
+	[Fact]
+	public void ADoorPlacedByAClientsPlayerIsItsPlayersAtEveryEnd() {
+		using Ends ends = new Ends();
+		using Game second = Ends.Client("Second");
+		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).prop0041 != 0));
+		Vector3i pos = new Vector3i(2, 4, 2);
+		ends.client.World.PlaceBlock(pos, Game.Block("door"), ends.client.World.localPlayer);
+		BaseBlock door = BaseBlock.fd0085[Game.Block("door").prop0041];
+		foreach (World world in new[] { ends.server.World, second.World }) {
+			Assert.True(Game.TicksUntil(() => door.GetActivationText(world, world.GetBlock(pos), pos, ends.server.World.localPlayer) == "No Access") >= 0);
+			Assert.Equal("Press <{0}> to use", door.GetActivationText(world, world.GetBlock(pos), pos, ends.ClientPlayer));
+		}
 	}
 
 	[Fact]
@@ -155,7 +176,7 @@ public class NetworkTests {
 		ends.client.World.localPlayer.SetPosition(new Vector3(20f, 4f, 20f));
 		ends.client.gm.connectionManager.SendToServer(new PlayerDataPacket(ends.client.gm.connectionManager.networkPlayer.id, ends.client.World.localPlayer));
 		Game.Frames(1);
-		Assert.Equal(new Vector3(20f, 4f, 20f), server.gm.playerDataFiles["Player"].position);
+		Assert.Equal(new Vector3(20f, 4f, 20f), server.gm.playerDataFiles["Client"].position);
 		ends.client.Dispose();
 		Game.Frames(1);
 		Assert.Null(server.World.GetEntity(player.fd0087));

@@ -91,6 +91,8 @@ public class StreamingTests {
 			return count == 25;
 		}));
 		Assert.Equal(1, most);
+		// Chunks that arrive whole are no change of the client's, so its provider keeps none it drops.
+		Assert.DoesNotContain(cluster(ends.client).GetChunkArrayCopySync(), c => c.isModified);
 		ends.ClientPlayer.SetPosition(new Vector3(8f + 16f * 3, 4f, 8f));
 		Assert.True(Game.FramesUntil(() => cluster(ends.client).GetChunkArrayCopySync().ConvertAll(c => c.Key).ToHashSet().SetEquals(around(3, 0, 2))));
 		Assert.DoesNotContain(WorldChunkCache.MakeChunkKey(-2, 0), cluster(ends.client).DisplayedChunkGameObjects.Keys);
