@@ -94,10 +94,12 @@ public class NGuiInvGrid : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The player drops a stack into a slot; returns whether the grid took it.
+	/// The player drops a stack into a slot, empty or holding the same item with room for it all;
+	/// returns whether the grid took it.
 	/// </summary>
 	public bool DropItem(int _idx, InventoryField _itemStack) {
-		if (!IsDropEnabled()) {
+		InventoryField inSlot = items[_idx];
+		if (!IsDropEnabled() || !inSlot.IsEmpty() && (!inSlot.itemValue.Equals(_itemStack.itemValue) || !inSlot.CanStack(_itemStack.count))) {
 			return false;
 		}
 		OnItemAdded(_idx, _itemStack);
@@ -114,10 +116,10 @@ public class NGuiInvGrid : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The stack goes into the slot, and the listeners hear of it.
+	/// The stack goes into the slot, onto the stack there, and the listeners hear of it.
 	/// </summary>
 	public virtual void OnItemAdded(int _idx, InventoryField _itemStack) {
-		SetItemInSlot(_idx, _itemStack);
+		SetItemInSlot(_idx, new InventoryField(_itemStack.itemValue, _itemStack.count + (items[_idx].IsEmpty() ? 0 : items[_idx].count)));
 		foreach (IInvGridChangedListener listener in listeners) {
 			listener.OnInvGridItemAdded(this, _idx, _itemStack);
 		}
@@ -135,21 +137,22 @@ public class NGuiInvGrid : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Moves the stack onto stacks of its item, or into empty slots, of the bag and then the belt
-	/// (or of the given arrays in their place) without showing it; what does not fit stays in the
-	/// stack. Returns whether anything moved.
+	/// Moves the stack onto stacks of its item, then into empty slots, of the bag and then the belt
+	/// (or of the given arrays in their place) without showing it, each slot holding at most a
+	/// full stack; what does not fit stays in the stack. Returns whether anything moved.
 	/// </summary>
 	public static bool TransferItemStackToBagAndBeltNoUpdate(NGuiInvGrid _bag, NGuiInvGrid _belt, ref InventoryField _itemStack, InventoryField[] _bagItems, InventoryField[] _beltItems) {
 		int before = _itemStack.count;
-		foreach (InventoryField[] slots in new[] { _bagItems ?? _bag.items, _beltItems ?? _belt.items }) {
-			for (int i = 0; i < slots.Length && _itemStack.count > 0; i++) {
-				if (slots[i].IsEmpty()) {
-					slots[i] = _itemStack;
-					_itemStack.count = 0;
-				} else if (slots[i].itemValue.Equals(_itemStack.itemValue)) {
-					int moved = System.Math.Min(_itemStack.count, InventoryField.MaxStackSize - slots[i].count);
-					slots[i].count += moved;
-					_itemStack.count -= moved;
+		foreach (bool ontoStacks in new[] { true, false }) {
+			foreach (InventoryField[] slots in new[] { _bagItems ?? _bag.items, _beltItems ?? _belt.items }) {
+				for (int i = 0; i < slots.Length && _itemStack.count > 0; i++) {
+					bool empty = slots[i].IsEmpty();
+					if (ontoStacks ? !empty && slots[i].itemValue.Equals(_itemStack.itemValue) : empty) {
+						int there = empty ? 0 : slots[i].count;
+						int moved = System.Math.Min(_itemStack.count, InventoryField.MaxStackSize - there);
+						slots[i] = new InventoryField(_itemStack.itemValue, there + moved);
+						_itemStack.count -= moved;
+					}
 				}
 			}
 		}

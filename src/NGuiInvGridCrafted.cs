@@ -4,8 +4,11 @@
 public class NGuiInvGridCrafted : NGuiInvGrid {
 	private bool placedByUser;
 
+	/// <summary>
+	/// Whether the slot holds a stack that the player put there; an empty slot holds none.
+	/// </summary>
 	public bool IsItemPlacedByUser() {
-		return placedByUser;
+		return placedByUser && !IsItemStackEmpty();
 	}
 
 	/// <summary>

@@ -99,8 +99,14 @@ public class BlockTests {
 		}
 		Assert.Equal(4, NGuiInvGridCrafting.Instance.uiBag.items[0].count);
 
-		// The bag and belt have room for 2 more blueberries only; the other 4 drop to the ground.
+		// A transfer fills the stacks of its item first, then empty slots, a full stack each.
 		NGuiInvGridCrafting window = NGuiInvGridCrafting.Instance;
+		window.uiBag.items[5] = Game.Stack("blueberries", 60);
+		InventoryField berries = Game.Stack("blueberries", 130);
+		Assert.True(NGuiInvGrid.TransferItemStackToBagAndBeltNoUpdate(window.uiBag, window.uiQuickAccess, ref berries, null, null));
+		Assert.Equal(new[] { 64, 64, 2, 0, 0, 64 }, window.uiBag.items[..6].Select(i => i.count));
+
+		// The bag and belt have room for 2 more blueberries only; the other 4 drop to the ground.
 		foreach (NGuiInvGrid grid in new[] { window.uiBag, window.uiQuickAccess }) {
 			for (int i = 0; i < grid.items.Length; i++) {
 				grid.items[i] = Game.Stack("coal", 64);

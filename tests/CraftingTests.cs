@@ -80,7 +80,7 @@ public class CraftingTests {
 		drop(1, 0, "ironParts", 2);
 		Assert.Equal("0:04", label(window.lblTimeValue));
 		Assert.Equal(10, window.GetCraftableRecipe().itemValue.usetimes);
-		drop(1, 0, "ironParts", 3);
+		drop(1, 0, "ironParts", 1);
 		Assert.Equal("0:06", label(window.lblTimeValue));
 		clickCraft();
 		Game.Frames(125);
@@ -112,6 +112,15 @@ public class CraftingTests {
 		Assert.Equal(Game.Stack("stick", 2), window.GetItemStack()[CraftingGrid.GridPosToIdx(0, 0, 5, 5)]);
 		Assert.Equal(Game.Stack("coal", 2), window.GetItemStack()[CraftingGrid.GridPosToIdx(0, -1, 5, 5)]);
 		Assert.False(window.DropItem(0, Game.Stack("coal", 1)));
+		// Taking from the grid empties the output, which then holds nothing of the player's.
+		window.TakeItem(CraftingGrid.GridPosToIdx(0, 0, 5, 5));
+		Assert.True(window.uiInvGridCraftedItem.IsItemStackEmpty());
+		// A drop adds onto the same item while it fits, and nothing else goes onto a stack.
+		Assert.True(window.DropItem(0, Game.Stack("coal", 1)));
+		Assert.True(window.DropItem(0, Game.Stack("coal", 63)));
+		Assert.False(window.DropItem(0, Game.Stack("coal", 1)));
+		Assert.False(window.DropItem(0, Game.Stack("stick", 1)));
+		Assert.Equal(Game.Stack("coal", 64), window.GetItemStack()[0]);
 	}
 
 	[Fact]
