@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// The crafting grid's rules, worked on the array it is given. Slot i stands at the grid
 /// position (x, y), counted from the middle slot.
@@ -27,7 +29,7 @@ public class CraftingGrid {
 	/// Whether each ingredient's slot holds at least as many of its item.
 	/// </summary>
 	public bool CanCraft(Recipe _recipe) {
-		foreach (var ingredient in _recipe.ingredients) {
+		foreach (KeyValuePair<Vector2i, InventoryField> ingredient in _recipe.ingredients) {
 			InventoryField stack = items[GridPosToIdx(ingredient.Key.x, ingredient.Key.y, col, row)];
 			if (stack.IsEmpty() || stack.itemValue.type != ingredient.Value.itemValue.type || stack.count < ingredient.Value.count) {
 				return false;
@@ -40,7 +42,7 @@ public class CraftingGrid {
 	/// Takes the ingredients of the given number of batches from their slots.
 	/// </summary>
 	public void Remove(Recipe _recipe, int _times) {
-		foreach (var ingredient in _recipe.ingredients) {
+		foreach (KeyValuePair<Vector2i, InventoryField> ingredient in _recipe.ingredients) {
 			int idx = GridPosToIdx(ingredient.Key.x, ingredient.Key.y, col, row);
 			items[idx].count -= ingredient.Value.count * _times;
 			if (items[idx].count <= 0) {
@@ -54,7 +56,7 @@ public class CraftingGrid {
 	/// empty or holds the same item.
 	/// </summary>
 	public void Add(Recipe _recipe, int _times) {
-		foreach (var ingredient in _recipe.ingredients) {
+		foreach (KeyValuePair<Vector2i, InventoryField> ingredient in _recipe.ingredients) {
 			int idx = GridPosToIdx(ingredient.Key.x, ingredient.Key.y, col, row);
 			if (items[idx].IsEmpty()) {
 				items[idx] = new InventoryField(ingredient.Value.itemValue, ingredient.Value.count * _times);

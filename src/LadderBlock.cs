@@ -25,8 +25,8 @@ public class LadderBlock : TileEntityBlockBase
     public override void OnBlockAddedToChunk(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue)
     {
         base.OnBlockAddedToChunk(world, _chunk, _x, _y, _z, _blockValue);
-        // The tile entity stores a chunk-local position. OnBlockRemoved builds that position the
-        // same way, so both must change together.
+        // The tile entity stores a chunk-local position. OnBlockRemovedFromChunk builds that
+        // position the same way, so both must change together.
         TileEntityCampfire campfire = new TileEntityCampfire(_chunk);
         campfire.localChunkPos = new Vector3i(World.md0034(_x), _y, World.md0034(_z));
         _chunk.AddTileEntity(campfire);
@@ -35,8 +35,8 @@ public class LadderBlock : TileEntityBlockBase
     public override void OnBlockRemovedFromChunk(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue)
     {
         base.OnBlockRemovedFromChunk(world, _chunk, _x, _y, _z, _blockValue);
-        // The removal position must match the one built in OnBlockAdded, or the tile entity will
-        // not be found.
+        // The removal position must match the one built in OnBlockAddedToChunk, or the tile
+        // entity will not be found.
         _chunk.RemoveTileEntityAt<TileEntityCampfire>((World)world, new Vector3i(World.md0034(_x), _y, World.md0034(_z)));
         base.OnBlockRemovedFromChunk(world, _chunk, _x, _y, _z, _blockValue);
     }

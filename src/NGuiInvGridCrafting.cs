@@ -824,7 +824,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
             //Perform regular crafting and calculate for estimates.
             else
             {
-                // The loop runs on crafter, a copy built from SimpleItemArray, so counting how
+                // The loop runs on crafter, a copy built from md000d, so counting how
                 // many batches are possible does not empty the shown grid.
                 while (crafter.CanCraft(activeRecipe))
                 {

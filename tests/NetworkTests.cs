@@ -46,20 +46,32 @@ public class NetworkTests {
 		EntityPlayer2 player = ends.ClientPlayer;
 		Assert.Equal("Client", player.EntityName);
 		Assert.Equal(player.fd0087, ends.server.gm.connectionManager.GetEntityIdForClientId(ends.client.gm.connectionManager.networkPlayer.id));
-		Assert.NotNull(NGuiInvGridCrafting.Instance.uiBag);
-		Assert.Equal("Survival", ends.client.gm.gameMode);
-		Assert.Equal(ends.server.World.ChunkClusters[0].BlockSize, ends.client.World.ChunkClusters[0].BlockSize);
-		Assert.Equal(BlockInfoData.Instance, ends.client.World.BlockInfo);
+		// The client built its player's own crafting window, the newest one.
+		Assert.Same(ends.client.gm.transform, NGuiInvGridCrafting.Instance.transform.parent);
 		Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Data", "Config", "recipes.xml")), ends.client.gm.configFiles["recipes.xml"]);
 		Assert.True(ends.client.gm.persistentPlayers.Players.ContainsKey("player:Client"));
 
+		ConnectionManager server = ends.server.gm.connectionManager;
 		ends.server.World.SpawnPoints.Add(new Vector3i(1, 4, 1));
-		ends.server.gm.connectionManager.SendToAllConnectedClients(0, new WorldSpawnPointsPacket(ends.server.World.SpawnPoints));
-		ends.server.gm.connectionManager.SendToAllConnectedClients(0, new RecipesListPacket());
+		server.SendToAllConnectedClients(0, new WorldSpawnPointsPacket(ends.server.World.SpawnPoints));
+		server.SendToAllConnectedClients(0, new RecipesListPacket());
+		server.SendToAllConnectedClients(0, new WorldInfoPacket("Creative", "Hills", "Other", ends.server.gm.persistentPlayers));
+		server.SendToAllConnectedClients(0, new ChunkClusterInfoPacket(1, new ChunkCluster(ends.server.World, 1, 2, true, new Vector2i(-1, -1), new Vector2i(1, 1))));
+		server.SendToAllConnectedClients(0, new BlockInfoPacket(new BlockInfoData { blockNames = new[] { "air", "stone" } }));
 		CraftingManager.ClearAllRecipes();
-		Game.Frames(1);
+		// The names are read into the process's one BlockInfoData, which the server shares here.
+		string[] blockNames = BlockInfoData.Instance.blockNames;
+		try {
+			Game.Frames(1);
+			Assert.Equal(new[] { "air", "stone" }, ends.client.World.BlockInfo.blockNames);
+		} finally {
+			BlockInfoData.Instance.blockNames = blockNames;
+		}
 		Assert.Equal(new Vector3i(1, 4, 1), Assert.Single(ends.client.World.SpawnPoints));
 		Assert.Equal(5, CraftingManager.GetAllRecipes().Length);
+		Assert.Equal(new[] { "Creative", "Hills", "Other" }, new[] { ends.client.gm.gameMode, ends.client.gm.levelName, ends.client.gm.gameName });
+		ChunkCluster cluster = ends.client.World.ChunkClusters[1];
+		Assert.True(cluster.BlockSize == 2 && cluster.IsFixedSize && cluster.ChunkMaxPos.x == 1);
 	}
 
 	[Fact]

@@ -17,7 +17,7 @@ namespace UnityEngine {
 		public static bool Receive(NetworkPlayer _at, out NetworkPlayer _from, out byte[] _data) {
 			_from = null;
 			_data = null;
-			if (!_at.inbox.TryDequeue(out var message)) {
+			if (!_at.inbox.TryDequeue(out (NetworkPlayer from, byte[] data, long sent) message)) {
 				return false;
 			}
 			_from = message.from;
