@@ -89,7 +89,8 @@ public class World : GameWorld, IBlockAccess {
 	/// <summary>
 	/// Sets the block here and tells the blocks: when the type changes the old one is removed from
 	/// its chunk and the new one added, then the new one hears of the change, then the six
-	/// neighbours and the block itself as its own neighbour. Setting the value that is there already changes nothing.
+	/// neighbours and the block itself as its own neighbour. Setting the value that is there
+	/// already changes nothing.
 	/// </summary>
 	public void SetBlock(Vector3i _blockPos, BlockValue _blockValue) {
 		Chunk chunk = getChunk(_blockPos.x, _blockPos.y, _blockPos.z);
