@@ -43,7 +43,7 @@ public class NGuiInvGrid : MonoBehaviour {
 		return items;
 	}
 
-	public void SetContent(InventoryField[] _items) {
+	public virtual void SetContent(InventoryField[] _items) {
 		items = _items;
 		UpdateContent();
 	}

@@ -5,10 +5,11 @@ public class NGuiInvGridCrafted : NGuiInvGrid {
 	private bool placedByUser;
 
 	/// <summary>
-	/// Whether the slot holds a stack that the player put there; an empty slot holds none.
+	/// Whether the slot holds a stack that the player put there, also while the listeners hear of
+	/// its take.
 	/// </summary>
 	public bool IsItemPlacedByUser() {
-		return placedByUser && !IsItemStackEmpty();
+		return placedByUser;
 	}
 
 	/// <summary>
@@ -17,6 +18,14 @@ public class NGuiInvGridCrafted : NGuiInvGrid {
 	public void SetContent(InventoryField[] _items, bool _bCrafted) {
 		placedByUser &= !_bCrafted;
 		SetContent(_items);
+	}
+
+	/// <summary>
+	/// Shows the given stacks; an emptied slot no longer holds the player's stack.
+	/// </summary>
+	public override void SetContent(InventoryField[] _items) {
+		base.SetContent(_items);
+		placedByUser &= !IsItemStackEmpty();
 	}
 
 	public override void OnItemAdded(int _idx, InventoryField _itemStack) {

@@ -109,6 +109,10 @@ public class CraftingTests {
 	public void BreaksAnItemPutIntoTheOutputIntoItsScrapRecipe() {
 		using Game game = new Game();
 		Assert.True(window.uiInvGridCraftedItem.DropItem(0, Game.Stack("torch", 2)));
+		// Taking the stack back out gives it to the player and empties the grid.
+		Assert.Equal(Game.Stack("torch", 2), window.uiInvGridCraftedItem.TakeItem(0));
+		Assert.True(window.IsItemStackEmpty());
+		Assert.True(window.uiInvGridCraftedItem.DropItem(0, Game.Stack("torch", 2)));
 		Assert.Equal(Game.Stack("stick", 2), window.GetItemStack()[CraftingGrid.GridPosToIdx(0, 0, 5, 5)]);
 		Assert.Equal(Game.Stack("coal", 2), window.GetItemStack()[CraftingGrid.GridPosToIdx(0, -1, 5, 5)]);
 		Assert.False(window.DropItem(0, Game.Stack("coal", 1)));
