@@ -280,6 +280,10 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 	}
 
 	public void TEUnlockServer(int _x, int _y, int _z, int _lootEntityId) {
+		if (!isServer) {
+			connectionManager.SendToServer(new TEUnlockPacket(_x, _y, _z, _lootEntityId));
+			return;
+		}
 		TileEntity tileEntity = getTileEntity(_x, _y, _z, _lootEntityId);
 		if (tileEntity != null) {
 			lockedTileEntities.Remove(tileEntity);

@@ -115,9 +115,11 @@ public class NetworkTests {
 		// The server's own player is refused while the client's player has it.
 		Assert.True(ends.server.World.ActivateBlock(chest, 0, ends.server.World.localPlayer));
 		Assert.Equal(ends.ClientPlayer.fd0087, ends.server.gm.lockedTileEntities[onServer]);
-		ends.client.gm.connectionManager.SendToServer(new TEUnlockPacket(chest.x, chest.y, chest.z, EntityAlive.InvalidEntityId));
+		ends.client.gm.TEUnlockServer(chest.x, chest.y, chest.z, EntityAlive.InvalidEntityId);
 		Game.Frames(1);
 		Assert.Empty(ends.server.gm.lockedTileEntities);
+		Assert.True(ends.server.World.ActivateBlock(chest, 0, ends.server.World.localPlayer));
+		Assert.Equal(ends.server.World.localPlayer.fd0087, ends.server.gm.lockedTileEntities[onServer]);
 
 		((TileEntityCampfire)ends.server.World.GetTileEntity(fire)).SetFuel(new[] { Game.Stack("coal", 2), default(InventoryField), default(InventoryField) });
 		TileEntityCampfire onClient = (TileEntityCampfire)ends.client.World.GetTileEntity(fire);
