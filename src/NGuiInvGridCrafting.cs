@@ -275,14 +275,13 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
                 itemToRepair.usetimes = itemToRepair.usetimes - (ItemBase.list[repairValue.type].RepairAmount * maxRepairAmount);
             }
 
-            // When the parts could repair more than the item's full use range, the part count is
-            // cut down to what is needed: 120 use with 50 per part gives 120 / 50 = 2 parts, with
-            // integer division.
-            if (totalCraftableAmount > ItemBase.list[itemToRepair.type].MaxUseTimes)
+            // When the parts could repair more than the item's use taken off, the part count is
+            // cut down to what is needed: 120 use with 50 per part gives 3 parts, rounded up.
+            if (totalCraftableAmount > itemToRepairUsetimes)
             {
                 if (repairInsertAmount > 0)
                 {
-                    maxRepairAmount = itemToRepairUsetimes / repairInsertAmount;
+                    maxRepairAmount = (itemToRepairUsetimes + repairInsertAmount - 1) / repairInsertAmount;
                 }
                 else
                 {
@@ -571,8 +570,8 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         if (isCrafting)
         {
             // The fill is the share of the current item that is done; with a modified recipe time
-            // of zero this divides by zero.
-            sprPercentage.fillAmount = 1 - (craftingTimeRemaining / GetModifiedRecipeTime());
+            // of zero the item is done at once.
+            sprPercentage.fillAmount = GetModifiedRecipeTime() == 0 ? 1 : 1 - (craftingTimeRemaining / GetModifiedRecipeTime());
             sprIconFilled.fillAmount = sprPercentage.fillAmount;
         }
         else
@@ -600,9 +599,9 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
 
         // Remove ticks that have been accounted for and try to craft more from the remainder.
         craftingStartTick = GameClock.Instance.fd000f;
-        // craftingTimeRemaining goes down by both the leftover tick seconds above and the frame
-        // time, so it falls on each of these two clocks.
-        craftingTimeRemaining -= Time.deltaTime;
+        // The frame time counts only the part of the frame that the whole tick seconds above did
+        // not count.
+        craftingTimeRemaining -= Mathf.Max(0, Time.deltaTime - secondsElasped);
     }
 
     /**
@@ -772,8 +771,8 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
             if (activeRecipe.wildcardForgeCategory)
             {
                 ItemValue recipeValue = activeRecipe.itemValue;
-                //How long it takes to smelt the base item down.
-                float forgeBaseTime = GetModifiedRecipeTime() * 0.2f;
+                //How long it takes to smelt the base item down, before the CraftTimer setting.
+                float forgeBaseTime = activeRecipe.craftingTime * 0.2f;
 
                 //Fallback in case there's an object in the oven that is neither weighted nor a block with mass
                 bool unsmeltableItem = false;
@@ -814,6 +813,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
                     craftingEstimateSeconds += (int)craftableAmount * forgeBaseTime;
                     activeRecipe.count = (int)craftableAmount;
                     activeRecipe.craftingTime = (int)craftingEstimateSeconds;
+                    craftingEstimateSeconds = GetModifiedRecipeTime();
                     wildcardRecipe = true;
                 }
                 else
@@ -883,7 +883,6 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         // moves the output out and stops crafting.
         if (_recipe == null)
         {
-            activeRecipe = null;
             craftingTimeRemaining = -1f;
         }
         if (activeRecipe != _recipe)
@@ -1023,9 +1022,8 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
             {
                 return;
             }
-            // This compares a Recipe with a bool, so the check is true for any non-null recipe and
-            // taking an item out always clears the selection.
-            if (!activeRecipe.Equals(uiInvGridCraftedItem.IsItemStackEmpty()))
+            // Taking the output out until the slot is empty clears the selection.
+            if (uiInvGridCraftedItem.IsItemStackEmpty())
             {
                 activeRecipe = null;
                 uiListCraftableItems.UnSelectAll();

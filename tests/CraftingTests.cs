@@ -55,10 +55,33 @@ public class CraftingTests {
 	}
 
 	[Fact]
+	public void ChoosingNoRecipeWhileCraftingMovesTheOutputToTheBagAndStops() {
+		using Game game = new Game();
+		drop(0, -1, "coal", 2);
+		drop(0, 0, "stick", 2);
+		clickCraft();
+		Game.Frames(85);
+		window.SetSelectedRecipe(null);
+		Assert.True(window.uiInvGridCraftedItem.IsItemStackEmpty());
+		Assert.Equal(Game.Stack("torch", 2), window.uiBag.items[0]);
+		drop(0, 0, "stick", 1);
+		Game.Frames(85);
+		Assert.True(window.uiInvGridCraftedItem.IsItemStackEmpty());
+	}
+
+	[Fact]
 	public void CraftTimerScalesTheTime() {
 		using Game game = new Game();
 		try {
 			GameStats.SetInt(EnumGameStats.CraftTimer, 2);
+			drop(0, 0, "scrapIron", 2);
+			drop(1, 0, "ground", 1);
+			Assert.Equal("0:04", label(window.lblTimeValue));
+			clickCraft();
+			Game.Frames(75);
+			Assert.True(window.uiInvGridCraftedItem.IsItemStackEmpty());
+			Game.Frames(10);
+			Assert.Equal(Game.Stack("ironIngot", 8), window.uiInvGridCraftedItem.TakeItem(0));
 			drop(0, -1, "coal", 3);
 			drop(0, 0, "stick", 3);
 			Assert.Equal("0:06", label(window.lblTimeValue));
@@ -88,6 +111,16 @@ public class CraftingTests {
 		Assert.Equal(ItemBase.GetItem("axe").type, axe.itemValue.type);
 		Assert.Equal(0, axe.itemValue.usetimes);
 		Assert.True(window.IsItemStackEmpty());
+
+		// A slightly worn item takes only the parts it needs.
+		window.uiInvGridCraftedItem.TakeItem(0);
+		drop(0, 0, "axe", 1, 10);
+		drop(1, 0, "ironParts", 3);
+		Assert.Equal("0:02", label(window.lblTimeValue));
+		clickCraft();
+		Game.Frames(45);
+		Assert.Equal(0, window.uiInvGridCraftedItem.GetItemStack()[0].itemValue.usetimes);
+		Assert.Equal(Game.Stack("ironParts", 2), window.GetItemStack()[CraftingGrid.GridPosToIdx(1, 0, 5, 5)]);
 	}
 
 	[Fact]
