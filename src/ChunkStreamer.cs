@@ -519,9 +519,11 @@ public class ChunkStreamer : IChunkProviderIndicator {
     /// the next UpdateObservedChunks runs a full update.
     /// </summary>
     public void ResetChunks() {
-        chunkKeysVisual.Clear();
-        chunkKeysAround.Clear();
-        chunkKeysColliders.Clear();
+        lock (isPosCalcRunningLock) {
+            chunkKeysVisual.Clear();
+            chunkKeysAround.Clear();
+            chunkKeysColliders.Clear();
+        }
         RemoveOutOfRangeChunks();
 
         lock (worldData.ChunkClusters[0].GetSyncRoot()) {
@@ -564,9 +566,8 @@ public class ChunkStreamer : IChunkProviderIndicator {
             
             _bForceUpdate = _bForceUpdate || bChunkObserverAddedOrRemoved;
             bChunkObserverAddedOrRemoved = false;
-            // Once an update is forced the loop stops, so the remaining observers keep their old
-            // curChunkPos until the next pass updates it.
-            for (int i = 0; !_bForceUpdate && i < chunkObservers.Count; i++) {
+            // Every observer's curChunkPos is updated, also after one of them forced the update.
+            for (int i = 0; i < chunkObservers.Count; i++) {
                 UnityEngine.Vector3 v = chunkObservers[i].position;
                 Vector3i pos = new Vector3i(World.toChunkXZ(BlockHelper.Fastfloor(v.x)), 0, World.toChunkXZ(BlockHelper.Fastfloor(v.z)));
                 if (!pos.Equals(chunkObservers[i].curChunkPos)) {
@@ -819,8 +820,9 @@ public class ChunkStreamer : IChunkProviderIndicator {
         chunk3d.gameObject.SetActive(false);
         chunk3d.SetChunk(null, null);
         // If the object being removed is the current copy target, the copy is abandoned so
-        // CopyChunksToUnity does not write into a pooled object.
-        if (chunkGoToDisplayTo == chunk3d) {
+        // CopyChunksToUnity does not write into a pooled object, and the chunk is released.
+        if (chunkGoToDisplayTo == chunk3d && chunkToDisplay != null) {
+            chunkToDisplay.CopyingInProgress = false;
             chunkToDisplay = null;
         }
 

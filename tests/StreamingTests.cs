@@ -55,9 +55,14 @@ public class StreamingTests {
 		Assert.False(cluster(game).ContainsChunkSync(WorldChunkCache.MakeChunkKey(-2, 0)));
 		Assert.True(Game.FramesUntil(() => shows(game, around(3, 0, 2))));
 
-		// The chunk that was changed comes back as it was.
+		// The chunk that was changed comes back as it was, also when it is removed while it is
+		// being copied.
 		game.World.GetLocalPlayer().SetPosition(new Vector3(8f, 4f, 8f));
-		Assert.True(Game.FramesUntil(() => shows(game, around(0, 0, 2))));
+		long changed = WorldChunkCache.MakeChunkKey(-2, 0);
+		Assert.True(Game.FramesUntil(() => cluster(game).GetChunkSync(changed)?.CopyingInProgress == true));
+		game.gm.chunkStreamer.RemoveChunk(changed);
+		game.World.GetLocalPlayer().SetPosition(new Vector3(8f, 4f, 8f + 16f));
+		Assert.True(Game.FramesUntil(() => shows(game, around(0, 1, 2))));
 		Assert.Equal(Game.Block("door"), game.World.GetBlock(-20, 4, 8));
 	}
 
