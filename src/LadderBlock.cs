@@ -38,7 +38,6 @@ public class LadderBlock : TileEntityBlockBase
         // The removal position must match the one built in OnBlockAddedToChunk, or the tile
         // entity will not be found.
         _chunk.RemoveTileEntityAt<TileEntityCampfire>((World)world, new Vector3i(World.md0034(_x), _y, World.md0034(_z)));
-        base.OnBlockRemovedFromChunk(world, _chunk, _x, _y, _z, _blockValue);
     }
 
     public override void OnBlockDestroyed(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, int _entityId)

@@ -43,7 +43,7 @@ public class RecipesListPacket : NetPackage
 
     public override int GetSize()
     {
-        if (RecipesListPacket.cachedSize == 0 && this.recipes.Count > 0)
+        if (RecipesListPacket.cachedSize == 0 && CraftingManager.GetAllRecipes().Length > 0)
         {
             MemoryStream memoryStream = new MemoryStream();
             BinaryWriter _writer = new BinaryWriter((Stream) memoryStream);

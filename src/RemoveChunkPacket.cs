@@ -30,5 +30,5 @@ public class RemoveChunkPacket : NetPackage
         _netConnectionCallback.RemoveChunk(this.chunkKey);
     }
 
-    public override int GetSize() => 4;
+    public override int GetSize() => 8;
 }

@@ -40,7 +40,7 @@ public class TileEntityPacket : NetPackage
 
     public override void Process(World _world, INetConnectionCallbacks _netConnectionCallback)
     {
-        if (_world == null)
+        if (_world == null || this.tileEntity == null)
             return;
         TileEntity teFromWorldPos = this.tileEntity.entityId == EntityAlive.InvalidEntityId ? _world.GetTileEntity(this.worldPos) : _world.GetTileEntity(this.tileEntity.entityId);
         if (teFromWorldPos == null)
