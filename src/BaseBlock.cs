@@ -3,28 +3,26 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A kind of block. The registry fd0085 holds one instance for each block type id; the world
+/// A kind of block. The registry list holds one instance for each block type id; the world
 /// tells a block what happens to it through the virtual hooks, which do nothing here unless said.
 /// </summary>
 public class BaseBlock {
 	/// <summary>The blocks by type id.</summary>
-	public static BaseBlock[] fd0085 = new BaseBlock[256];
+	public static BaseBlock[] list = new BaseBlock[256];
 
 	public static List<Bounds> staticList_IntersectRayWithBlockList = new List<Bounds>();
 
 	public string name;
 
 	/// <summary>This block's type id.</summary>
-	public int fd0088;
+	public int blockID;
 
-	public BlockProperties fd0089 = new BlockProperties();
+	public BlockProperties Properties = new BlockProperties();
 
 	/// <summary>The block this one turns into.</summary>
-	public BlockValue fd008d;
+	public BlockValue turnsInto;
 
-	public BlockMaterial fd008a;
-
-	public BlockMaterial fd00ad;
+	public BlockMaterial material;
 
 	public bool fd0092;
 
@@ -41,21 +39,21 @@ public class BaseBlock {
 
 	public class DropEntry {
 		/// <summary>The item's name.</summary>
-		public string fd0001;
+		public string name;
 
 		/// <summary>How many.</summary>
-		public int fd0002;
+		public int count;
 	}
 
 	/// <summary>
 	/// Reads the block's properties, once every block is in the registry.
 	/// </summary>
 	public virtual void Initialize() {
-		Dictionary<string, string> values = fd0089.Values;
+		Dictionary<string, string> values = Properties.Values;
 		string value;
-		fd00ad = fd008a = BlockMaterial.materials[values.TryGetValue("Material", out value) ? value : "air"];
+		material = BlockMaterial.materials[values.TryGetValue("Material", out value) ? value : "air"];
 		if (values.TryGetValue("TurnsInto", out value)) {
-			fd008d = new BlockValue { prop0041 = Array.Find(fd0085, b => b?.name == value).fd0088 };
+			turnsInto = new BlockValue { type = Array.Find(list, b => b?.name == value).blockID };
 		}
 		if (values.TryGetValue("Mass", out value)) {
 			Mass = int.Parse(value);
@@ -68,18 +66,18 @@ public class BaseBlock {
 		}
 	}
 
-	public bool md0050(BlockTags _tag) {
+	public bool HasTag(BlockTags _tag) {
 		return (tags & _tag) != 0;
 	}
 
-	protected void md001d(bool _isRandomlyTick) {
+	protected void SetRandomlyTick(bool _isRandomlyTick) {
 		isRandomlyTick = _isRandomlyTick;
 	}
 
 	/// <summary>
 	/// The middle of the given face, from the block's lower corner.
 	/// </summary>
-	public Vector3 md004a(BlockValue _blockValue, BlockFace _face) {
+	public Vector3 GetFaceCenter(BlockValue _blockValue, BlockFace _face) {
 		switch (_face) {
 			case BlockFace.Top:
 				return new Vector3(0.5f, 1f, 0.5f);
@@ -99,13 +97,13 @@ public class BaseBlock {
 	/// <summary>
 	/// Drops the block's harvest at the block, moved by the given offset.
 	/// </summary>
-	public virtual void mdv002d(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, float _lightBrightness, Vector3 _dropOffset, int _entityId) {
+	public virtual void DropHarvest(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, float _lightBrightness, Vector3 _dropOffset, int _entityId) {
 		List<DropEntry> drops;
 		if (!itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out drops)) {
 			return;
 		}
 		foreach (DropEntry drop in drops) {
-			_world.GetGameManager().DropEntityItemServer((int)ItemBase.GetItem(drop.fd0001).rawData, drop.fd0002, new Vector3(_blockPos.x, _blockPos.y, _blockPos.z), Vector3.zero, _dropOffset, DropTypes.Harvest, _entityId);
+			_world.GetGameManager().DropEntityItemServer((int)ItemBase.GetItem(drop.name).rawData, drop.count, new Vector3(_blockPos.x, _blockPos.y, _blockPos.z), Vector3.zero, _dropOffset, DropTypes.Harvest, _entityId);
 		}
 	}
 
@@ -134,7 +132,7 @@ public class BaseBlock {
 	}
 
 	public virtual void AddCollisionBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result) {
-		_result.Add(BlockBounds.md0001(_x, _y, _z, _x + 1, _y + 1, _z + 1));
+		_result.Add(BlockBounds.FromMinMax(_x, _y, _z, _x + 1, _y + 1, _z + 1));
 	}
 
 	public virtual IList<Bounds> GetRayIntersectBounds(BlockValue _blockValue, Vector3 _blockPos) {
@@ -168,16 +166,16 @@ public class BaseBlock {
 	/// </summary>
 	public virtual void OnBlockAddedToChunk(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue) {
 		string type;
-		if (fd0089.Values.TryGetValue("TileEntity", out type)) {
+		if (Properties.Values.TryGetValue("TileEntity", out type)) {
 			TileEntity tileEntity = TileEntity.Instantiate(Enum.Parse<TileEntityType>(type), _chunk);
-			tileEntity.localChunkPos = new Vector3i(World.md0034(_x), _y, World.md0034(_z));
+			tileEntity.localChunkPos = new Vector3i(World.toBlockXZ(_x), _y, World.toBlockXZ(_z));
 			_chunk.AddTileEntity(tileEntity);
 		}
 	}
 
 	public virtual void OnBlockRemovedFromChunk(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue) {
-		if (fd0089.Values.ContainsKey("TileEntity")) {
-			_chunk.RemoveTileEntityAt<TileEntity>(world, new Vector3i(World.md0034(_x), _y, World.md0034(_z)));
+		if (Properties.Values.ContainsKey("TileEntity")) {
+			_chunk.RemoveTileEntityAt<TileEntity>(world, new Vector3i(World.toBlockXZ(_x), _y, World.toBlockXZ(_z)));
 		}
 	}
 

@@ -18,15 +18,15 @@ public class BlockChangeInfo {
 
 	public void Read(BinaryReader _br) {
 		pos = new Vector3i(_br.ReadInt32(), _br.ReadInt32(), _br.ReadInt32());
-		blockValue = new BlockValue { prop0041 = _br.ReadInt32(), prop0042 = _br.ReadByte(), prop0047 = _br.ReadByte() };
+		blockValue = new BlockValue { type = _br.ReadInt32(), meta = _br.ReadByte(), meta2 = _br.ReadByte() };
 	}
 
 	public void Write(BinaryWriter _bw) {
 		_bw.Write(pos.x);
 		_bw.Write(pos.y);
 		_bw.Write(pos.z);
-		_bw.Write(blockValue.prop0041);
-		_bw.Write(blockValue.prop0042);
-		_bw.Write(blockValue.prop0047);
+		_bw.Write(blockValue.type);
+		_bw.Write(blockValue.meta);
+		_bw.Write(blockValue.meta2);
 	}
 }

@@ -4,15 +4,15 @@ public static class BlockHelper {
 	/// <summary>
 	/// Makes a string of the characters as they stand.
 	/// </summary>
-	public static string md0048(char[] _chars) {
+	public static string CharsToString(char[] _chars) {
 		return new string(_chars);
 	}
 
-	public static int md0018(int _a, int _b) {
+	public static int Multiply(int _a, int _b) {
 		return _a * _b;
 	}
 
-	public static int md001e(int _a, int _b) {
+	public static int FastMin(int _a, int _b) {
 		return Math.Min(_a, _b);
 	}
 

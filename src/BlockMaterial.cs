@@ -7,11 +7,11 @@ public class BlockMaterial {
 	public static readonly Dictionary<string, BlockMaterial> materials = new Dictionary<string, BlockMaterial>();
 
 	/// <summary>Water.</summary>
-	public bool fd0013;
+	public bool isWater;
 
 	/// <summary>May stand on farmland.</summary>
-	public bool fd001a;
+	public bool allowedOnFarmland;
 
 	/// <summary>Gives support to the block above.</summary>
-	public bool fd0030;
+	public bool givesSupport;
 }

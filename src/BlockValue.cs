@@ -3,11 +3,11 @@
 /// </summary>
 public struct BlockValue {
 	/// <summary>Air.</summary>
-	public static readonly BlockValue fd0028 = new BlockValue();
+	public static readonly BlockValue Air = new BlockValue();
 
-	public int prop0041 { get; set; }
+	public int type { get; set; }
 
-	public byte prop0042 { get; set; }
+	public byte meta { get; set; }
 
-	public byte prop0047 { get; set; }
+	public byte meta2 { get; set; }
 }

@@ -82,7 +82,7 @@ public class Chunk : IChunk {
 	public void SetBlock(int _x, int _y, int _z, BlockValue _blockValue) {
 		blocks[(_y * Size + _z) * Size + _x] = _blockValue;
 		Vector3i pos = new Vector3i(_x, _y, _z);
-		BaseBlock block = BaseBlock.fd0085[_blockValue.prop0041];
+		BaseBlock block = BaseBlock.list[_blockValue.type];
 		if (block.isRandomlyTick || block.GetTickRate() > 0) {
 			tickedBlocks.Add(pos);
 		} else {
@@ -90,7 +90,7 @@ public class Chunk : IChunk {
 		}
 		string model;
 		EntityBlockCreationData blockEntity;
-		bool hasModel = block.fd0089.Values.TryGetValue("Model", out model);
+		bool hasModel = block.Properties.Values.TryGetValue("Model", out model);
 		if (blockEntities.TryGetValue(pos, out blockEntity) && blockEntity.model != model) {
 			blockEntities.Remove(pos);
 			hideBlockEntity(blockEntity);
@@ -126,7 +126,7 @@ public class Chunk : IChunk {
 
 	public EntityBlockCreationData GetBlockEntity(Vector3i _blockPos) {
 		EntityBlockCreationData blockEntity;
-		blockEntities.TryGetValue(new Vector3i(World.md0034(_blockPos.x), _blockPos.y, World.md0034(_blockPos.z)), out blockEntity);
+		blockEntities.TryGetValue(new Vector3i(World.toBlockXZ(_blockPos.x), _blockPos.y, World.toBlockXZ(_blockPos.z)), out blockEntity);
 		return blockEntity;
 	}
 
@@ -190,7 +190,7 @@ public class Chunk : IChunk {
 		for (int z = 0; z < Size; z++) {
 			for (int x = 0; x < Size; x++) {
 				int y = Height - 1;
-				while (y >= 0 && GetBlock(x, y, z).prop0041 == 0) {
+				while (y >= 0 && GetBlock(x, y, z).type == 0) {
 					y--;
 				}
 				heightMap[z * Size + x] = y + 1;
@@ -203,7 +203,7 @@ public class Chunk : IChunk {
 			return 1f;
 		}
 		BlockValue blockValue = GetBlock(_x, _y, _z);
-		return BaseBlock.fd0085[blockValue.prop0041].GetLightValue(blockValue) / 15f;
+		return BaseBlock.list[blockValue.type].GetLightValue(blockValue) / 15f;
 	}
 
 	/// <summary>
@@ -222,9 +222,9 @@ public class Chunk : IChunk {
 		for (int y = 0; y < top; y++) {
 			for (int z = 0; z < Size; z++) {
 				for (int x = 0; x < Size; x++) {
-					int type = GetBlock(x, y, z).prop0041;
+					int type = GetBlock(x, y, z).type;
 					if (type != 0) {
-						layers[BaseBlock.fd0085[type].fd00ad.fd0013 ? 1 : 0].quads += isOpen(x + 1, y, z) + isOpen(x - 1, y, z) + isOpen(x, y + 1, z) + isOpen(x, y - 1, z) + isOpen(x, y, z + 1) + isOpen(x, y, z - 1);
+						layers[BaseBlock.list[type].material.isWater ? 1 : 0].quads += isOpen(x + 1, y, z) + isOpen(x - 1, y, z) + isOpen(x, y + 1, z) + isOpen(x, y - 1, z) + isOpen(x, y, z + 1) + isOpen(x, y, z - 1);
 					}
 				}
 			}
@@ -242,6 +242,6 @@ public class Chunk : IChunk {
 		if (_y < 0) {
 			return 0;
 		}
-		return _x < 0 || _x >= Size || _z < 0 || _z >= Size || _y >= Height || GetBlock(_x, _y, _z).prop0041 == 0 ? 1 : 0;
+		return _x < 0 || _x >= Size || _z < 0 || _z >= Size || _y >= Height || GetBlock(_x, _y, _z).type == 0 ? 1 : 0;
 	}
 }

@@ -31,7 +31,7 @@ public class ChunkSend : NetPackage
             int x = _reader.ReadByte();
             int y = _reader.ReadByte();
             int z = _reader.ReadByte();
-            chunk.SetBlock(x, y, z, new BlockValue { prop0041 = _reader.ReadInt32(), prop0042 = _reader.ReadByte(), prop0047 = _reader.ReadByte() });
+            chunk.SetBlock(x, y, z, new BlockValue { type = _reader.ReadInt32(), meta = _reader.ReadByte(), meta2 = _reader.ReadByte() });
         }
         for (int i = _reader.ReadInt32(); i > 0; i--)
         {
@@ -55,7 +55,7 @@ public class ChunkSend : NetPackage
             {
                 for (int x = 0; x < Chunk.Size; x++)
                 {
-                    if (chunk.GetBlock(x, y, z).prop0041 != 0)
+                    if (chunk.GetBlock(x, y, z).type != 0)
                     {
                         solid.Add(new Vector3i(x, y, z));
                     }
@@ -69,9 +69,9 @@ public class ChunkSend : NetPackage
             _writer.Write((byte)pos.x);
             _writer.Write((byte)pos.y);
             _writer.Write((byte)pos.z);
-            _writer.Write(blockValue.prop0041);
-            _writer.Write(blockValue.prop0042);
-            _writer.Write(blockValue.prop0047);
+            _writer.Write(blockValue.type);
+            _writer.Write(blockValue.meta);
+            _writer.Write(blockValue.meta2);
         }
         List<TileEntity> tileEntities = new List<TileEntity>(chunk.tileEntities.Values);
         _writer.Write(tileEntities.Count);

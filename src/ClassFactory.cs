@@ -14,13 +14,13 @@ public abstract class ClassFactory {
 		object[] table = getTable();
 		// Walks the type/name pairs; an unmatched name returns null rather than throwing.
 		for (int index = 0; index < table.Length / 2; index++) {
-			if (_className.Equals(BlockHelper.md0048((char[])table[index * 2 + 1]))) {
+			if (_className.Equals(BlockHelper.CharsToString((char[])table[index * 2 + 1]))) {
 				try {
 					return Activator.CreateInstance((Type)table[index * 2]);
 				} catch (Exception e) {
 					// A construction failure is rethrown with the decoded name but keeps only the
 					// message, not the inner exception.
-					throw new Exception("Class '" + BlockHelper.md0048((char[])table[index * 2 + 1]) + "' not found! Msg: " + e.Message);
+					throw new Exception("Class '" + BlockHelper.CharsToString((char[])table[index * 2 + 1]) + "' not found! Msg: " + e.Message);
 				}
 			}
 		}

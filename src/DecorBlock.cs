@@ -3,7 +3,7 @@
 /// </summary>
 public class DecorBlock : BaseBlock {
 	public DecorBlock() {
-		md001d(_isRandomlyTick: true);
+		SetRandomlyTick(_isRandomlyTick: true);
 	}
 
 	public virtual bool CanGrow(BlockValue _blockValue) {

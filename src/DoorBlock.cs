@@ -13,7 +13,7 @@ public class DoorBlock : BaseBlock {
 	/// </summary>
 	public override void SetOwnerOnPlace(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, EntityPlayer2 _ea) {
 		BlockValue block = _world.GetBlock(_blockPos.x, _blockPos.y - 1, _blockPos.z);
-		if (BaseBlock.fd0085[block.prop0041].md0050(BlockTags.Door)) {
+		if (BaseBlock.list[block.type].HasTag(BlockTags.Door)) {
 			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
 		}
 		OwnableTileEntity obj = _world.GetTileEntity(_blockPos) as OwnableTileEntity;
@@ -29,7 +29,7 @@ public class DoorBlock : BaseBlock {
 		// When looking at the upper half, recurse one block down so the text comes from the lower
 		// half's tile entity; this repeats while the block below is also a door.
 		BlockValue block = _world.GetBlock(_blockPos.x, _blockPos.y - 1, _blockPos.z);
-		if (BaseBlock.fd0085[block.prop0041].md0050(BlockTags.Door)) {
+		if (BaseBlock.list[block.type].HasTag(BlockTags.Door)) {
 			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
 			return GetActivationText(_world, _blockValue, _blockPos, _entityFocusing);
 		}
@@ -39,7 +39,7 @@ public class DoorBlock : BaseBlock {
 			return string.Empty;
 		}
 		// Window-tagged blocks show no prompt at all.
-		if (BaseBlock.fd0085[_blockValue.prop0041].md0050(BlockTags.Window)) {
+		if (BaseBlock.list[_blockValue.type].HasTag(BlockTags.Window)) {
 			return null;
 		}
 		if (obj.IsUserAllowed(SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(_entityFocusing.EntityName))) {

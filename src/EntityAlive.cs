@@ -11,12 +11,12 @@ public class EntityAlive {
 	public static int fd007c;
 
 	/// <summary>The entity's id.</summary>
-	public int fd0087;
+	public int entityId;
 
 	/// <summary>The entity's motion.</summary>
-	public Vector3 fd009b;
+	public Vector3 motion;
 
-	public float fd00a6;
+	public float speed;
 
 	public World world;
 
@@ -33,17 +33,17 @@ public class EntityAlive {
 		}
 		Vector3i feet = World.worldToBlockPos(_position);
 		BlockValue below = world.GetBlock(feet.x, feet.y - 1, feet.z);
-		BaseBlock.fd0085[below.prop0041].OnEntityStepped(world, feet.x, feet.y - 1, feet.z, below, this);
-		Bounds box = BlockBounds.md0001(_position.x - 0.3f, _position.y, _position.z - 0.3f, _position.x + 0.3f, _position.y + 1.8f, _position.z + 0.3f);
+		BaseBlock.list[below.type].OnEntityStepped(world, feet.x, feet.y - 1, feet.z, below, this);
+		Bounds box = BlockBounds.FromMinMax(_position.x - 0.3f, _position.y, _position.z - 0.3f, _position.x + 0.3f, _position.y + 1.8f, _position.z + 0.3f);
 		List<Bounds> bounds = new List<Bounds>();
 		for (int x = BlockHelper.Fastfloor(box.min.x); x <= BlockHelper.Fastfloor(box.max.x); x++) {
 			for (int y = feet.y; y <= BlockHelper.Fastfloor(box.max.y); y++) {
 				for (int z = BlockHelper.Fastfloor(box.min.z); z <= BlockHelper.Fastfloor(box.max.z); z++) {
 					BlockValue blockValue = world.GetBlock(x, y, z);
-					if (blockValue.prop0041 == 0) {
+					if (blockValue.type == 0) {
 						continue;
 					}
-					BaseBlock block = BaseBlock.fd0085[blockValue.prop0041];
+					BaseBlock block = BaseBlock.list[blockValue.type];
 					bounds.Clear();
 					block.AddCollisionBounds(blockValue, x, y, z, 0f, bounds);
 					if (bounds.Exists(b => b.Intersects(box))) {

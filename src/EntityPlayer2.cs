@@ -18,6 +18,6 @@ public class EntityPlayer2 : EntityPlayer {
 	}
 
 	public void PlayOneShot(string _soundName) {
-		world.audioManager.PlayOneShot(fd0087, _soundName);
+		world.audioManager.PlayOneShot(entityId, _soundName);
 	}
 }

@@ -5,7 +5,7 @@ public class GameClock {
 	public static GameClock Instance = new GameClock();
 
 	/// <summary>The world time in ticks.</summary>
-	public ulong fd000f;
+	public ulong WorldTicks;
 
 	private float partTick;
 
@@ -13,7 +13,7 @@ public class GameClock {
 		partTick += _seconds * 20f;
 		while (partTick >= 1f) {
 			partTick -= 1f;
-			fd000f++;
+			WorldTicks++;
 		}
 	}
 }

@@ -73,7 +73,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 		chunkProvider = new ChunkProviderGenerate(World, chunkStreamer);
 		chunkStreamer.Initialize(World, chunkProvider, true);
 		chunkStreamer.StartThreads();
-		worldTicks = GameClock.Instance.fd000f;
+		worldTicks = GameClock.Instance.WorldTicks;
 		Log.Out("Starting the game as " + (isServer ? "server" : "client"));
 		if (isServer) {
 			Network.server = connectionManager.networkPlayer;
@@ -96,7 +96,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 		if (isServer) {
 			GameClock.Instance.Advance(Time.deltaTime);
 		}
-		while (worldTicks < GameClock.Instance.fd000f) {
+		while (worldTicks < GameClock.Instance.WorldTicks) {
 			worldTicks++;
 			World.Tick();
 			if (isServer && worldTicks % 20 == 0) {
@@ -128,30 +128,30 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 		XElement blocks = XDocument.Load(Path.Combine(configDir, "blocks.xml")).Root;
 		foreach (XElement material in blocks.Elements("material")) {
 			BlockMaterial.materials[(string)material.Attribute("name")] = new BlockMaterial {
-				fd0013 = (bool?)material.Attribute("water") ?? false,
-				fd001a = (bool?)material.Attribute("farmland") ?? false,
-				fd0030 = (bool?)material.Attribute("support") ?? false
+				isWater = (bool?)material.Attribute("water") ?? false,
+				allowedOnFarmland = (bool?)material.Attribute("farmland") ?? false,
+				givesSupport = (bool?)material.Attribute("support") ?? false
 			};
 		}
 		TypeTableFactory factory = new TypeTableFactory();
 		List<ItemBase> items = new List<ItemBase>();
 		foreach (XElement element in blocks.Elements("block")) {
 			BaseBlock block = (BaseBlock)factory.CreateInstanceByName((string)element.Attribute("class"));
-			block.fd0088 = (int)element.Attribute("id");
+			block.blockID = (int)element.Attribute("id");
 			block.name = (string)element.Attribute("name");
 			foreach (XElement property in element.Elements("property")) {
-				block.fd0089.Values[(string)property.Attribute("name")] = (string)property.Attribute("value");
+				block.Properties.Values[(string)property.Attribute("name")] = (string)property.Attribute("value");
 			}
 			foreach (XElement drop in element.Elements("drop")) {
 				EnumDropEvent dropEvent = Enum.Parse<EnumDropEvent>((string)drop.Attribute("event"));
 				if (!block.itemsToDrop.ContainsKey(dropEvent)) {
 					block.itemsToDrop[dropEvent] = new List<BaseBlock.DropEntry>();
 				}
-				block.itemsToDrop[dropEvent].Add(new BaseBlock.DropEntry { fd0001 = (string)drop.Attribute("name"), fd0002 = (int)drop.Attribute("count") });
+				block.itemsToDrop[dropEvent].Add(new BaseBlock.DropEntry { name = (string)drop.Attribute("name"), count = (int)drop.Attribute("count") });
 			}
-			BaseBlock.fd0085[block.fd0088] = block;
+			BaseBlock.list[block.blockID] = block;
 		}
-		foreach (BaseBlock block in BaseBlock.fd0085) {
+		foreach (BaseBlock block in BaseBlock.list) {
 			items.Add(block == null ? null : new ItemBase { name = block.name });
 			block?.Initialize();
 		}
@@ -194,11 +194,11 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 	}
 
 	private void spawnLocalPlayer(int _entityId, Vector3 _position) {
-		EntityPlayerLocal player = new EntityPlayerLocal { fd0087 = _entityId, EntityName = PlayerName };
+		EntityPlayerLocal player = new EntityPlayerLocal { entityId = _entityId, EntityName = PlayerName };
 		World.AddEntity(player);
 		World.localPlayer = player;
 		player.SetPosition(_position);
-		observers[player.fd0087] = chunkStreamer.AddChunkObserver(_position, true, ChunkViewDim, EntityAlive.InvalidEntityId);
+		observers[player.entityId] = chunkStreamer.AddChunkObserver(_position, true, ChunkViewDim, EntityAlive.InvalidEntityId);
 		buildCraftingWindow();
 	}
 
@@ -255,7 +255,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 	/// Puts a stack into the world as an item entity, at the position moved by the offset.
 	/// </summary>
 	public void DropEntityItemServer(int _itemRawData, int _count, Vector3 _position, Vector3 _motion, Vector3 _offset, DropTypes _dropType, int _entityId) {
-		EntityItem item = new EntityItem { itemStack = new InventoryField(new ItemValue { rawData = (uint)_itemRawData }, _count), fd009b = _motion };
+		EntityItem item = new EntityItem { itemStack = new InventoryField(new ItemValue { rawData = (uint)_itemRawData }, _count), motion = _motion };
 		World.AddEntity(item);
 		item.SetPosition(_position + _offset);
 	}
@@ -419,8 +419,8 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 		EntityPlayer2 player = new EntityPlayer2 { EntityName = _playerName };
 		World.AddEntity(player);
 		player.SetPosition(playerData.position);
-		connectionManager.clients[_clientId].entityId = player.fd0087;
-		observers[player.fd0087] = chunkStreamer.AddChunkObserver(playerData.position, false, _chunkViewDim, player.fd0087);
+		connectionManager.clients[_clientId].entityId = player.entityId;
+		observers[player.entityId] = chunkStreamer.AddChunkObserver(playerData.position, false, _chunkViewDim, player.entityId);
 		string playerId = SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(_playerName);
 		PersistentPlayerData ppData;
 		EnumPersistentPlayerDataReason reason = EnumPersistentPlayerDataReason.Login;
@@ -429,7 +429,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 			reason = EnumPersistentPlayerDataReason.New;
 		}
 		List<NetPackage> packages = new List<NetPackage> {
-			new PlayerIdPacket(player.fd0087, 0, playerData),
+			new PlayerIdPacket(player.entityId, 0, playerData),
 			new WorldInfoPacket(gameMode, levelName, gameName, persistentPlayers),
 			new ChunkClusterInfoPacket(0, World.ChunkClusters[0]),
 			new GameStatsPacket(GameStats.Instance),
@@ -440,7 +440,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks {
 		foreach (string file in Directory.GetFiles(configDir)) {
 			packages.Add(new ConfigFilePacket(Path.GetFileName(file), File.ReadAllBytes(file)));
 		}
-		connectionManager.SendToConnectedClients(player.fd0087, PackageType.PlayerId, packages);
+		connectionManager.SendToConnectedClients(player.entityId, PackageType.PlayerId, packages);
 		connectionManager.SendToAllConnectedClients(0, new PersistentPlayerDataPacket(ppData, null, reason));
 	}
 

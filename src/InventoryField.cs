@@ -31,16 +31,16 @@ public struct InventoryField {
 	}
 
 	/// <summary>A copy of the array.</summary>
-	public static InventoryField[] md000d(InventoryField[] _items) {
+	public static InventoryField[] SimpleItemArray(InventoryField[] _items) {
 		return (InventoryField[])_items.Clone();
 	}
 
-	public void md0006(BinaryReader _br) {
+	public void Read(BinaryReader _br) {
 		itemValue.rawData = _br.ReadUInt32();
 		count = _br.ReadInt16();
 	}
 
-	public void md0007(BinaryWriter _bw) {
+	public void Write(BinaryWriter _bw) {
 		_bw.Write(itemValue.rawData);
 		_bw.Write((short)count);
 	}

@@ -1,6 +1,6 @@
 /// <summary>
 /// A kind of item. The registry list holds one for each item type; the blocks are the items
-/// of the types below BaseBlock.fd0085's length.
+/// of the types below BaseBlock.list's length.
 /// </summary>
 public class ItemBase {
 	public static ItemBase[] list = new ItemBase[0];

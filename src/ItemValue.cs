@@ -25,6 +25,6 @@ public struct ItemValue {
 	/// The block that this item places; an item that is no block places air.
 	/// </summary>
 	public BlockValue ToBlockValue() {
-		return new BlockValue { prop0041 = type < BaseBlock.fd0085.Length ? type : 0 };
+		return new BlockValue { type = type < BaseBlock.list.Length ? type : 0 };
 	}
 }

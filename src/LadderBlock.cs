@@ -4,7 +4,7 @@ using Random = System.Random;
 
 /// <summary>
 /// Block whose placement creates one TileEntityCampfire per position. Light and particles follow
-/// prop0042: zero is dark, any other value is lit.
+/// meta: zero is dark, any other value is lit.
 /// </summary>
 public class LadderBlock : TileEntityBlockBase
 {
@@ -28,7 +28,7 @@ public class LadderBlock : TileEntityBlockBase
         // The tile entity stores a chunk-local position. OnBlockRemovedFromChunk builds that
         // position the same way, so both must change together.
         TileEntityCampfire campfire = new TileEntityCampfire(_chunk);
-        campfire.localChunkPos = new Vector3i(World.md0034(_x), _y, World.md0034(_z));
+        campfire.localChunkPos = new Vector3i(World.toBlockXZ(_x), _y, World.toBlockXZ(_z));
         _chunk.AddTileEntity(campfire);
     }
 
@@ -37,7 +37,7 @@ public class LadderBlock : TileEntityBlockBase
         base.OnBlockRemovedFromChunk(world, _chunk, _x, _y, _z, _blockValue);
         // The removal position must match the one built in OnBlockAddedToChunk, or the tile
         // entity will not be found.
-        _chunk.RemoveTileEntityAt<TileEntityCampfire>((World)world, new Vector3i(World.md0034(_x), _y, World.md0034(_z)));
+        _chunk.RemoveTileEntityAt<TileEntityCampfire>((World)world, new Vector3i(World.toBlockXZ(_x), _y, World.toBlockXZ(_z)));
     }
 
     public override void OnBlockDestroyed(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, int _entityId)
@@ -59,15 +59,15 @@ public class LadderBlock : TileEntityBlockBase
         Vector3i tePos = tileEntityCompositeArg.ToWorldPos();
         // The lock is requested by world position and entity id. True is returned whether or not
         // the lock is granted.
-        _world.GetGameManager().TELockServer(tePos.x, tePos.y, tePos.z, tileEntityCompositeArg.entityId, _player.fd0087);
+        _world.GetGameManager().TELockServer(tePos.x, tePos.y, tePos.z, tileEntityCompositeArg.entityId, _player.entityId);
         return true;
     }
 
     public override byte GetLightValue(BlockValue _blockValue)
     {
         // Lit blocks give full light 15. This matches the 0 and 15 that TileEntityCampfire writes
-        // into prop0042.
-        return (byte) (_blockValue.prop0042 == 0 ? 0 : 15);
+        // into meta.
+        return (byte) (_blockValue.meta == 0 ? 0 : 15);
     }
 
     protected override void checkParticles(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue)
@@ -75,11 +75,11 @@ public class LadderBlock : TileEntityBlockBase
         // Particles are added or removed only when they disagree with the lit state. Repeated
         // calls with no change do nothing.
         bool particleOnServer = _world.GetGameManager().HasBlockParticleEffect(new Vector3i(_x, _y, _z));
-        if (_blockValue.prop0042 != 0 && !particleOnServer)
+        if (_blockValue.meta != 0 && !particleOnServer)
         {
             base.addParticles(_world, _x, _y, _z, _blockValue);
         }
-        else if (_blockValue.prop0042 == 0 && particleOnServer)
+        else if (_blockValue.meta == 0 && particleOnServer)
         {
             removeParticles(_world, _x, _y, _z, _blockValue);
         }

@@ -10,8 +10,8 @@ using UnityEngine;
 	}
 
 	public override byte GetLightValue(BlockValue _blockValue) {
-		// Bit 1 (value 2) of prop0042 is the on state; when it is clear the block gives no light.
-		if ((_blockValue.prop0042 & 2) == 0) {
+		// Bit 1 (value 2) of meta is the on state; when it is clear the block gives no light.
+		if ((_blockValue.meta & 2) == 0) {
 			return 0;
 		}
 		return base.GetLightValue(_blockValue);
@@ -21,26 +21,26 @@ using UnityEngine;
 		// The toggle is only offered and only works in the editor; elsewhere there is no text and
 		// activation returns false.
 		if (_world.IsEditor()) {
-			return (_blockValue.prop0042 & 2) == 0 ? "Switch light on" : "Switch light off";
+			return (_blockValue.meta & 2) == 0 ? "Switch light on" : "Switch light off";
 		}
 		return null;
 	}
 
 	public override bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
 		if (_world.IsEditor()) {
-			IChunk chunkSync = _world.GetChunkSync(World.toChunkXZ(_blockPos.x), World.md0033(_blockPos.y), World.toChunkXZ(_blockPos.z));
+			IChunk chunkSync = _world.GetChunkSync(World.toChunkXZ(_blockPos.x), World.toChunkY(_blockPos.y), World.toChunkXZ(_blockPos.z));
 			if (chunkSync != null) {
 				EntityBlockCreationData blockEntity = chunkSync.GetBlockEntity(_blockPos);
 				EntityBlockCreationData entityBlockCreationData = blockEntity;
 				if (blockEntity != null && entityBlockCreationData.bHasTransform) {
 					// Flips bit 1 while keeping the other bits: 253 clears bit 1, then the
 					// inverted bit is ORed back.
-					byte b = (byte)(1 - ((_blockValue.prop0042 & 2) >> 1));
-					_blockValue.prop0042 &= 253;
-					_blockValue.prop0042 |= (byte)(b << 1);
+					byte b = (byte)(1 - ((_blockValue.meta & 2) >> 1));
+					_blockValue.meta &= 253;
+					_blockValue.meta |= (byte)(b << 1);
 					// Requires a child named "Light" with a LightLOD component on the block
 					// transform; without it Find or GetComponent fails.
-					entityBlockCreationData.transform.Find("Light").GetComponent<LightLOD>().SwitchOnOff((int)(_blockValue.prop0042 & 2) != 0);
+					entityBlockCreationData.transform.Find("Light").GetComponent<LightLOD>().SwitchOnOff((int)(_blockValue.meta & 2) != 0);
 					_world.SetBlockRPC(_blockPos, _blockValue);
 					return true;
 				}

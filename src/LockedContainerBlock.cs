@@ -1,6 +1,6 @@
     /// <summary>
     /// Container whose tile entity is created and removed alongside the block in its chunk. The
-    /// light and particles follow prop0042.
+    /// light and particles follow meta.
     /// </summary>
     public class LockedContainerBlock : TileEntityBlockBase {
 	public LockedContainerBlock() {
@@ -16,18 +16,18 @@
 		base.OnBlockAddedToChunk(world, _chunk, _x, _y, _z, _blockValue);
 		LockedTileEntity tileEntity = new LockedTileEntity(_chunk);
 		// The tile entity stores chunk-local x and z, but y stays as the world y.
-		tileEntity.localChunkPos = new Vector3i(World.md0034(_x), _y, World.md0034(_z));
+		tileEntity.localChunkPos = new Vector3i(World.toBlockXZ(_x), _y, World.toBlockXZ(_z));
 		_chunk.AddTileEntity(tileEntity);
 	}
 
 	public override void OnBlockRemovedFromChunk(GameWorld world, Chunk _chunk, int _x, int _y, int _z, BlockValue _blockValue) {
 		base.OnBlockRemovedFromChunk(world, _chunk, _x, _y, _z, _blockValue);
-		_chunk.RemoveTileEntityAt<LockedTileEntity>(world, new Vector3i(World.md0034(_x), _y, World.md0034(_z)));
+		_chunk.RemoveTileEntityAt<LockedTileEntity>(world, new Vector3i(World.toBlockXZ(_x), _y, World.toBlockXZ(_z)));
 	}
 
 	public override byte GetLightValue(BlockValue _blockValue) {
-		// Any non-zero prop0042 gives full brightness 15; zero gives no light.
-		if (_blockValue.prop0042 == 0) {
+		// Any non-zero meta gives full brightness 15; zero gives no light.
+		if (_blockValue.meta == 0) {
 			return 0;
 		}
 		return 15;
@@ -35,7 +35,7 @@
 
 	public override void OnBlockChanged(GameWorld _world, int _x, int _y, int _z, BlockValue _oldBlockValue, BlockValue _newBlockValue) {
 		base.OnBlockChanged(_world, _x, _y, _z, _oldBlockValue, _newBlockValue);
-		// Particles are synced on every block change so they track the current prop0042.
+		// Particles are synced on every block change so they track the current meta.
 		checkParticles(_world, _x, _y, _z, _newBlockValue);
 	}
 
@@ -49,7 +49,7 @@
 		// Aiming is cleared before the server is asked to lock the tile entity for this player.
 		_player.AimingGun = false;
 		Vector3i vector3i = obj.ToWorldPos();
-		_world.GetGameManager().TELockServer(vector3i.x, vector3i.y, vector3i.z, obj.entityId, _player.fd0087);
+		_world.GetGameManager().TELockServer(vector3i.x, vector3i.y, vector3i.z, obj.entityId, _player.entityId);
 		return true;
 	}
 
@@ -61,9 +61,9 @@
 		Vector3i pos = new Vector3i(_x, _y, _z);
 		bool flag = _world.GetGameManager().HasBlockParticleEffect(pos);
 		// Particles are only added or removed when the state differs, so there are no duplicates.
-		if (_blockValue.prop0042 != 0 && !flag) {
+		if (_blockValue.meta != 0 && !flag) {
 			addParticles(_world, _x, _y, _z, _blockValue);
-		} else if (_blockValue.prop0042 == 0 && flag) {
+		} else if (_blockValue.meta == 0 && flag) {
 			removeParticles(_world, _x, _y, _z, _blockValue);
 		}
 	}

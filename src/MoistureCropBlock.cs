@@ -4,7 +4,7 @@
     /// </summary>
     public class MoistureCropBlock : BaseBlock {
 	public MoistureCropBlock() {
-		md001d(_isRandomlyTick: true);
+		SetRandomlyTick(_isRandomlyTick: true);
 	}
 
 	public override void UpdateTick(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue) {
@@ -12,14 +12,14 @@
 		if (IsNearWater(_world, _blockPos.x, _blockPos.y, _blockPos.z)) {
 			// Near water, moisture is topped up to 7 and the extra flag is set to 1. It is only
 			// written when it changed, to avoid needless RPCs.
-			if (block.prop0042 != 7) {
-				block.prop0042 = 7;
-				block.prop0047 = 1;
+			if (block.meta != 7) {
+				block.meta = 7;
+				block.meta2 = 1;
 				_world.SetBlockRPC(_blockPos, block);
 			}
-		} else if (block.prop0042 > 0) {
-			block.prop0042 = (byte)(block.prop0042 - 1);
-			block.prop0047 = 0;
+		} else if (block.meta > 0) {
+			block.meta = (byte)(block.meta - 1);
+			block.meta2 = 0;
 			_world.SetBlockRPC(_blockPos, block);
 		} else if (!HasPlantAbove(_world, _blockPos.x, _blockPos.y, _blockPos.z)) {
 			RevertBlock(_world, _blockPos);
@@ -39,7 +39,7 @@
 		// With a radius of 0 this checks only the single block above.
 		for (int i = x - num; i <= x + num; i++) {
 			for (int j = z - num; j <= z + num; j++) {
-				if (BaseBlock.fd0085[world.GetBlock(i, y + 1, j).prop0041].md0050(BlockTags.GrowablePlant)) {
+				if (BaseBlock.list[world.GetBlock(i, y + 1, j).type].HasTag(BlockTags.GrowablePlant)) {
 					return true;
 				}
 			}
@@ -53,7 +53,7 @@
 		for (int i = x - 4; i <= x + 4; i++) {
 			for (int j = y; j <= y + 1; j++) {
 				for (int num = z - 4; num <= z + 4; num++) {
-					if (BaseBlock.fd0085[world.GetBlock(i, j, num).prop0041].fd00ad.fd0013) {
+					if (BaseBlock.list[world.GetBlock(i, j, num).type].material.isWater) {
 						return true;
 					}
 				}
@@ -63,14 +63,14 @@
 	}
 
 	private void RevertBlock(GameWorld world, Vector3i blockPos) {
-		world.SetBlockRPC(blockPos, fd008d);
+		world.SetBlockRPC(blockPos, turnsInto);
 	}
 
 	public override void OnNeighborBlockChanged(GameWorld _world, Vector3i _myBlockPos, BlockValue _newNeighborBlockValue, BlockValue _oldNeighborBlockValue, Vector3i _blockPosThatChanged) {
 		base.OnNeighborBlockChanged(_world, _myBlockPos, _newNeighborBlockValue, _oldNeighborBlockValue, _blockPosThatChanged);
-		int prop = _world.GetBlock(_myBlockPos.x, _myBlockPos.y + 1, _myBlockPos.z).prop0041;
-		// Any non-empty block above without the fd001a flag reverts the soil.
-		if (prop != 0 && !BaseBlock.fd0085[prop].fd00ad.fd001a) {
+		int prop = _world.GetBlock(_myBlockPos.x, _myBlockPos.y + 1, _myBlockPos.z).type;
+		// Any non-empty block above without the allowedOnFarmland flag reverts the soil.
+		if (prop != 0 && !BaseBlock.list[prop].material.allowedOnFarmland) {
 			RevertBlock(_world, _myBlockPos);
 		}
 	}

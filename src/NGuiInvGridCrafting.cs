@@ -415,7 +415,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
             craftingTimeRemaining = -1;
             // While idle, the start tick follows the world clock, so time spent idle is never
             // counted as crafting progress once crafting starts.
-            craftingStartTick = GameClock.Instance.fd000f;
+            craftingStartTick = GameClock.Instance.WorldTicks;
             return;
         }
         // Since we're crafting, the crafting grid should have a label set.
@@ -431,7 +431,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         // This can happen if we load a save game.
         if (craftingStartTick == 0)
         {
-            craftingStartTick = GameClock.Instance.fd000f;
+            craftingStartTick = GameClock.Instance.WorldTicks;
         }
 
         InventoryField stack = uiInvGridCraftedItem.GetItemStack()[0];
@@ -448,7 +448,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         }
 
         // How many ticks have elapsed since we started crafting. 20 ticks is a second.
-        ulong ticksDifference = GameClock.Instance.fd000f - craftingStartTick;
+        ulong ticksDifference = GameClock.Instance.WorldTicks - craftingStartTick;
         // The amount of time that has elapsed in seconds.
         float secondsElasped = ticksDifference / 20;
         // How many items have been crafted in that time.
@@ -509,7 +509,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         {
             // Passing 1000 caps the number of possible batches that are counted; it is only used
             // for the count and time labels.
-            maxPossible = activeRecipe.RemoveRecipeFromItemStack(InventoryField.md000d(items), 1000);
+            maxPossible = activeRecipe.RemoveRecipeFromItemStack(InventoryField.SimpleItemArray(items), 1000);
         }
         float craftingEstimateSeconds = maxPossible * GetModifiedRecipeTime();
         // The part of the current item that has already passed is taken off the estimate: 4
@@ -598,7 +598,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         }
 
         // Remove ticks that have been accounted for and try to craft more from the remainder.
-        craftingStartTick = GameClock.Instance.fd000f;
+        craftingStartTick = GameClock.Instance.WorldTicks;
         // The frame time counts only the part of the frame that the whole tick seconds above did
         // not count.
         craftingTimeRemaining -= Mathf.Max(0, Time.deltaTime - secondsElasped);
@@ -724,7 +724,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         //The crafted items currently in the grid.
         InventoryField outputStack = uiInvGridCraftedItem.GetItemStack()[0];
         int temp;
-        activeRecipe = CraftingManager.GetCraftableRecipe(new CraftingGrid(InventoryField.md000d(items), col, row), out temp);
+        activeRecipe = CraftingManager.GetCraftableRecipe(new CraftingGrid(InventoryField.SimpleItemArray(items), col, row), out temp);
         // A stack the user placed in the output slot is kept only while a recipe matches;
         // otherwise the slot shows empty.
         InventoryField[] convertedContent = new InventoryField[] { (activeRecipe != null || !uiInvGridCraftedItem.IsItemPlacedByUser()) ? new InventoryField(outputStack.itemValue, outputStack.count) : InventoryField.EmptyInventoryField };
@@ -751,7 +751,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         uiInvGridCraftedItem.SetContent(convertedContent);
 
         //Set up variables for calculating crafting estimates
-        CraftingGrid crafter = new CraftingGrid(InventoryField.md000d(items), col, row);
+        CraftingGrid crafter = new CraftingGrid(InventoryField.SimpleItemArray(items), col, row);
         float craftableAmount = 0;
         float craftingEstimateSeconds = 0;
         bool wildcardRecipe = false;
@@ -794,9 +794,9 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
                             craftableAmount += items[i].count * ((float)ItemBase.list[items[i].itemValue.type].Weight / ItemBase.list[recipeValue.type].Weight);
                             activeRecipe.AddIngredient(ingredientIndex, items[i].itemValue, items[i].count);
                         }
-                        else if (BaseBlock.fd0085[items[i].itemValue.ToBlockValue().prop0041].Mass > 0)
+                        else if (BaseBlock.list[items[i].itemValue.ToBlockValue().type].Mass > 0)
                         {
-                            craftableAmount += items[i].count * ((float)BaseBlock.fd0085[items[i].itemValue.ToBlockValue().prop0041].Mass / ItemBase.list[recipeValue.type].Weight);
+                            craftableAmount += items[i].count * ((float)BaseBlock.list[items[i].itemValue.ToBlockValue().type].Mass / ItemBase.list[recipeValue.type].Weight);
                             activeRecipe.AddIngredient(ingredientIndex, items[i].itemValue, items[i].count);
                         }
                         else
@@ -824,7 +824,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
             //Perform regular crafting and calculate for estimates.
             else
             {
-                // The loop runs on crafter, a copy built from md000d, so counting how
+                // The loop runs on crafter, a copy built from SimpleItemArray, so counting how
                 // many batches are possible does not empty the shown grid.
                 while (crafter.CanCraft(activeRecipe))
                 {
@@ -1080,8 +1080,8 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
     {
         // The offset of (0.5, 0, 0.5) places the drop next to the player rather than exactly at
         // the player's position.
-        GM.DropEntityItemServer((int)_stack.itemValue.rawData, _stack.count, GM.World.GetLocalPlayer().GetPosition(), Vector3.zero, new Vector3(0.5f, 0, 0.5f), DropTypes.Harvest, GM.World.GetLocalPlayer().fd0087);
-        GM.World.audioManager.PlayOneShot(GM.World.GetLocalPlayer().fd0087, "itemdropped");
+        GM.DropEntityItemServer((int)_stack.itemValue.rawData, _stack.count, GM.World.GetLocalPlayer().GetPosition(), Vector3.zero, new Vector3(0.5f, 0, 0.5f), DropTypes.Harvest, GM.World.GetLocalPlayer().entityId);
+        GM.World.audioManager.PlayOneShot(GM.World.GetLocalPlayer().entityId, "itemdropped");
     }
 
     /**
@@ -1102,7 +1102,7 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
     {
         if (!isCrafting)
         {
-            GM.World.audioManager.PlayOneShot(GM.World.GetLocalPlayer().fd0087, "Crafting/craft_click_craft");
+            GM.World.audioManager.PlayOneShot(GM.World.GetLocalPlayer().entityId, "Crafting/craft_click_craft");
         }
         // Pressing the button again while already crafting does not play the click sound again,
         // and it does not restart the timer.

@@ -18,7 +18,7 @@ public class PickupBlock : BaseBlock {
 	/// </summary>
 	public override void AddCollisionBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result) {
 		float num = 0.2f;
-		_result.Add(BlockBounds.md0001((float)_x + num, _y, (float)_z + num, (float)(_x + 1) - num, _y + 1, (float)(_z + 1) - num));
+		_result.Add(BlockBounds.FromMinMax((float)_x + num, _y, (float)_z + num, (float)(_x + 1) - num, _y + 1, (float)(_z + 1) - num));
 	}
 
 	public override IList<Bounds> GetRayIntersectBounds(BlockValue _blockValue, Vector3 _blockPos) {
@@ -34,13 +34,13 @@ public class PickupBlock : BaseBlock {
 		if (!(_e is EntityPlayer2)) {
 			return false;
 		}
-		int prop = _world.GetBlock(_x, _y - 1, _z).prop0041;
+		int prop = _world.GetBlock(_x, _y - 1, _z).type;
 		// The block is only removed and dropped when something non-growable sits below it; an
 		// empty cell (id 0) below never triggers removal.
-		if (prop > 0 && !BaseBlock.fd0085[prop].md0050(BlockTags.GrowablePlant)) {
+		if (prop > 0 && !BaseBlock.list[prop].HasTag(BlockTags.GrowablePlant)) {
 			Vector3i vector3i = new Vector3i(_x, _y, _z);
-			mdv002d(_world, _blockValue, new Vector3i(_x, _y, _z), _world.GetLightBrightness(new Vector3i(_x, _y, _z)), md004a(_blockValue, BlockFace.West), _e.fd0087);
-			_world.SetBlockRPC(vector3i, BlockValue.fd0028);
+			DropHarvest(_world, _blockValue, new Vector3i(_x, _y, _z), _world.GetLightBrightness(new Vector3i(_x, _y, _z)), GetFaceCenter(_blockValue, BlockFace.West), _e.entityId);
+			_world.SetBlockRPC(vector3i, BlockValue.Air);
 		}
 		return true;
 	}
@@ -61,12 +61,12 @@ public class PickupBlock : BaseBlock {
 	private void UpdateStackSize(GameWorld world, Vector3i blockPos) {
 		int num = 1;
 		int num2 = blockPos.y - 1;
-		while (num2 > 1 && world.GetBlock(blockPos.x, num2, blockPos.z).prop0041 == fd0088) {
+		while (num2 > 1 && world.GetBlock(blockPos.x, num2, blockPos.z).type == blockID) {
 			num2--;
 			num++;
 		}
 		int num3 = blockPos.y + 1;
-		while (num3 < 256 && world.GetBlock(blockPos.x, num3, blockPos.z).prop0041 == fd0088) {
+		while (num3 < 256 && world.GetBlock(blockPos.x, num3, blockPos.z).type == blockID) {
 			num3++;
 			num++;
 		}
@@ -74,7 +74,7 @@ public class PickupBlock : BaseBlock {
 		// block.
 		for (int i = num2 + 1; i < num3; i++) {
 			BlockValue block = world.GetBlock(blockPos.x, i, blockPos.z);
-			block.prop0042 = (byte)num;
+			block.meta = (byte)num;
 			world.SetBlockRPC(new Vector3i(blockPos.x, i, blockPos.z), block);
 		}
 	}
@@ -85,20 +85,20 @@ public class PickupBlock : BaseBlock {
 	/// set.
 	/// </summary>
 	private bool ReplaceWithBabyPlant(GameWorld world, Vector3i blockPos) {
-		if (fd0089.Values.ContainsKey(PropBabyPlant)) {
-			BlockValue babyPlant = ItemBase.GetItem(fd0089.Values[PropBabyPlant]).ToBlockValue();
+		if (Properties.Values.ContainsKey(PropBabyPlant)) {
+			BlockValue babyPlant = ItemBase.GetItem(Properties.Values[PropBabyPlant]).ToBlockValue();
 			int i = blockPos.y - 1;
-			while (i > 1 && world.GetBlock(blockPos.x, i, blockPos.z).prop0041 == fd0088) {
+			while (i > 1 && world.GetBlock(blockPos.x, i, blockPos.z).type == blockID) {
 				i--;
 			}
 			i++;
 			world.SetBlockRPC(new Vector3i(blockPos.x, i, blockPos.z), babyPlant);
 			for (i++; i < 256; i++) {
 				BlockValue block;
-				if ((block = world.GetBlock(blockPos.x, i, blockPos.z)).prop0041 != fd0088 && block.prop0041 != babyPlant.prop0041) {
+				if ((block = world.GetBlock(blockPos.x, i, blockPos.z)).type != blockID && block.type != babyPlant.type) {
 					break;
 				}
-				world.SetBlockRPC(new Vector3i(blockPos.x, i, blockPos.z), BlockValue.fd0028);
+				world.SetBlockRPC(new Vector3i(blockPos.x, i, blockPos.z), BlockValue.Air);
 			}
 			return true;
 		}
@@ -115,8 +115,8 @@ public class PickupBlock : BaseBlock {
 		int num;
 		// Only the first Harvest drop entry is used; its amount is scaled by the stored stack
 		// size, and a result of 0 means nothing to pick up.
-		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out value) && (num = BlockHelper.md0018(_blockValue.prop0042, value[0].fd0002)) > 0) {
-			return $"Press <{{0}}> to pick up {num} {value[0].fd0001}";
+		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out value) && (num = BlockHelper.Multiply(_blockValue.meta, value[0].count)) > 0) {
+			return $"Press <{{0}}> to pick up {num} {value[0].name}";
 		}
 		return null;
 	}
@@ -124,19 +124,19 @@ public class PickupBlock : BaseBlock {
 	public override bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
 		List<BaseBlock.DropEntry> value;
 		int num;
-		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out value) && (num = BlockHelper.md0018(_blockValue.prop0042, value[0].fd0002)) > 0) {
-			InventoryField inventoryField = new InventoryField(ItemBase.GetItem(value[0].fd0001), num);
+		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out value) && (num = BlockHelper.Multiply(_blockValue.meta, value[0].count)) > 0) {
+			InventoryField inventoryField = new InventoryField(ItemBase.GetItem(value[0].name), num);
 			// The block is only removed after the transfer succeeds, so a full inventory leaves it
 			// in place.
 			if (NGuiInvGrid.TransferItemStackToBagAndBeltNoUpdate(NGuiInvGridCrafting.Instance.uiBag, NGuiInvGridCrafting.Instance.uiQuickAccess, ref inventoryField, null, null)) {
 				NGuiInvGridCrafting.Instance.uiBag.UpdateContent();
 				NGuiInvGridCrafting.Instance.uiQuickAccess.UpdateContent();
 				_player.PlayOneShot("item_pickup");
-				_world.SetBlockRPC(_blockPos, BlockValue.fd0028);
+				_world.SetBlockRPC(_blockPos, BlockValue.Air);
 				// Whatever did not fit into the bag and belt is dropped at the player's feet
 				// instead of being lost.
 				if (!inventoryField.IsEmpty()) {
-					_world.GetGameManager().DropEntityItemServer((int)inventoryField.itemValue.rawData, inventoryField.count, _player.GetPosition(), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), DropTypes.fd0065, _player.fd0087);
+					_world.GetGameManager().DropEntityItemServer((int)inventoryField.itemValue.rawData, inventoryField.count, _player.GetPosition(), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), DropTypes.fd0065, _player.entityId);
 					_player.PlayOneShot("itemdropped");
 				}
 				return true;

@@ -1,6 +1,6 @@
     public abstract class PowerLevelBlock : BaseBlock {
 	protected PowerLevelBlock() {
-		md001d(_isRandomlyTick: true);
+		SetRandomlyTick(_isRandomlyTick: true);
 	}
 
 	/// <summary>
@@ -11,18 +11,18 @@
 	}
 
 	public int GetPowerLevel(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue) {
-		// Both overloads return -1 when the value belongs to a block with a different fd00ad.
-		if (BaseBlock.fd0085[_blockValue.prop0041].fd00ad != fd00ad) {
+		// Both overloads return -1 when the value belongs to a block with a different material.
+		if (BaseBlock.list[_blockValue.type].material != material) {
 			return -1;
 		}
-		return _blockValue.prop0042;
+		return _blockValue.meta;
 	}
 
 	public int GetPowerLevel(IBlockAccess _blockAccess, int _x, int _y, int _z, BlockValue _blockValue) {
-		if (BaseBlock.fd0085[_blockValue.prop0041].fd00ad != fd00ad) {
+		if (BaseBlock.list[_blockValue.type].material != material) {
 			return -1;
 		}
-		int num = _blockValue.prop0042;
+		int num = _blockValue.meta;
 		// This overload maps levels of 8 and above to 0; the GameWorld overload returns the raw
 		// value.
 		if (num >= 8) {
@@ -32,8 +32,8 @@
 	}
 
 	public override int GetTickRate() {
-		// Ticks every 40 when fd00ad.fd0013 is set, and otherwise not at all.
-		if (fd00ad.fd0013) {
+		// Ticks every 40 when material.isWater is set, and otherwise not at all.
+		if (material.isWater) {
 			return 40;
 		}
 		return 0;

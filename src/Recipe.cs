@@ -93,7 +93,7 @@ public class Recipe {
 		for (int i = _br.ReadInt32(); i > 0; i--) {
 			Vector2i pos = new Vector2i(_br.ReadInt32(), _br.ReadInt32());
 			InventoryField ingredient = new InventoryField();
-			ingredient.md0006(_br);
+			ingredient.Read(_br);
 			ingredients[pos] = ingredient;
 		}
 	}
@@ -110,7 +110,7 @@ public class Recipe {
 		foreach (KeyValuePair<Vector2i, InventoryField> ingredient in ingredients) {
 			_bw.Write(ingredient.Key.x);
 			_bw.Write(ingredient.Key.y);
-			ingredient.Value.md0007(_bw);
+			ingredient.Value.Write(_bw);
 		}
 	}
 }

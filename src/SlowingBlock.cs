@@ -10,7 +10,7 @@ public class SlowingBlock : BaseBlock {
 		// The box is inset 1/16 on every side except the bottom, so entities can move into it and
 		// collide.
 		float num = 0.0625f;
-		_result.Add(BlockBounds.md0001((float)_x + num, _y, (float)_z + num, (float)(_x + 1) - num, (float)(_y + 1) - num, (float)(_z + 1) - num));
+		_result.Add(BlockBounds.FromMinMax((float)_x + num, _y, (float)_z + num, (float)(_x + 1) - num, (float)(_y + 1) - num, (float)(_z + 1) - num));
 	}
 
 	public override IList<Bounds> GetRayIntersectBounds(BlockValue _blockValue, Vector3 _blockPos) {
@@ -20,8 +20,8 @@ public class SlowingBlock : BaseBlock {
 	}
 
 	public override bool OnEntityCollided(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue, EntityAlive _e) {
-		// Each collision cuts fd00a6 by 5 but never below 0.
-		_e.fd00a6 = Mathf.Max(_e.fd00a6 - 5f, 0f);
+		// Each collision cuts speed by 5 but never below 0.
+		_e.speed = Mathf.Max(_e.speed - 5f, 0f);
 		return true;
 	}
 }

@@ -69,16 +69,16 @@ public class TileEntityCampfire : TileEntity
     private void updateLightState(World world)
     {
         BlockValue blockValue = world.GetBlock(ToWorldPos());
-        // prop0042 is rewritten only when it differs from CanOperate, so an unchanged fire sends
+        // meta is rewritten only when it differs from CanOperate, so an unchanged fire sends
         // no RPC each tick.
-        if (!CanOperate(GameClock.Instance.fd000f) && blockValue.prop0042 != 0)
+        if (!CanOperate(GameClock.Instance.WorldTicks) && blockValue.meta != 0)
         {
-            blockValue.prop0042 = 0;
+            blockValue.meta = 0;
             world.SetBlockRPC(ToWorldPos(), blockValue);
         }
-        else if (CanOperate(GameClock.Instance.fd000f) && blockValue.prop0042 == 0)
+        else if (CanOperate(GameClock.Instance.WorldTicks) && blockValue.meta == 0)
         {
-            blockValue.prop0042 = 15;
+            blockValue.meta = 15;
             world.SetBlockRPC(ToWorldPos(), blockValue);
         }
     }
@@ -102,7 +102,7 @@ public class TileEntityCampfire : TileEntity
         // so elapsed time is never measured from zero.
         if (this.worldTimeTouched == 0UL)
         {
-            this.worldTimeTouched = GameClock.Instance.fd000f;
+            this.worldTimeTouched = GameClock.Instance.WorldTicks;
             return;
         }
 
@@ -113,7 +113,7 @@ public class TileEntityCampfire : TileEntity
         {
             // The timestamp keeps moving while unlit, so the idle time is not charged later
             // against new fuel.
-            this.worldTimeTouched = GameClock.Instance.fd000f;
+            this.worldTimeTouched = GameClock.Instance.WorldTicks;
             return;
         }
 
@@ -170,7 +170,7 @@ public class TileEntityCampfire : TileEntity
             // The recipe's crafting tool type must equal the utensil's item type. Null is returned
             // when nothing matches, including when the input is empty.
             if (toolType.Equals(this.utensilStack.itemValue.type) &&
-                current.RemoveRecipeFromItemStack(InventoryField.md000d(this.inputStacks), 1) > 0)
+                current.RemoveRecipeFromItemStack(InventoryField.SimpleItemArray(this.inputStacks), 1) > 0)
             {
                 return current;
             }
@@ -196,11 +196,11 @@ public class TileEntityCampfire : TileEntity
         {
             // When the timer is done, one batch is consumed and one output item added. The timer
             // restarts only if another batch remains; otherwise cooking stops.
-            if (this.currentRecipe.RemoveRecipeFromItemStack(InventoryField.md000d(this.inputStacks), 1) > 0)
+            if (this.currentRecipe.RemoveRecipeFromItemStack(InventoryField.SimpleItemArray(this.inputStacks), 1) > 0)
             {
                 this.currentRecipe.RemoveRecipeFromItemStack(this.inputStacks, 1);
                 this.outputStack = new InventoryField(this.currentRecipe.itemValue, this.outputStack.count + 1);
-                if (this.currentRecipe.RemoveRecipeFromItemStack(InventoryField.md000d(this.inputStacks), 1) <= 0)
+                if (this.currentRecipe.RemoveRecipeFromItemStack(InventoryField.SimpleItemArray(this.inputStacks), 1) <= 0)
                 {
                     this.currentRecipe = null;
                     this.isCooking = false;
@@ -259,11 +259,11 @@ public class TileEntityCampfire : TileEntity
 
     private int getElapsedTicks(World world)
     {
-        int num = (int)(GameClock.Instance.fd000f - this.worldTimeTouched);
-        this.worldTimeTouched = GameClock.Instance.fd000f;
+        int num = (int)(GameClock.Instance.WorldTicks - this.worldTimeTouched);
+        this.worldTimeTouched = GameClock.Instance.WorldTicks;
         // The timestamp is reset on every call, so a second call in the same tick measures from
         // this one. Example: clock 1200 and last touch 1000 give 200 before capping.
-        return BlockHelper.md001e(num, (int)((float)(this.storedFuelTimeLeft + this.burnFuelTimeLeft) / 1f));
+        return BlockHelper.FastMin(num, (int)((float)(this.storedFuelTimeLeft + this.burnFuelTimeLeft) / 1f));
     }
 
     public bool IsBurning
@@ -321,7 +321,7 @@ public class TileEntityCampfire : TileEntity
 
     public void SetFuel(InventoryField[] _fuel)
     {
-        fuelStacks = InventoryField.md000d(_fuel);
+        fuelStacks = InventoryField.SimpleItemArray(_fuel);
         dataObject = 0;
         setModified();
     }
@@ -333,7 +333,7 @@ public class TileEntityCampfire : TileEntity
 
     public void SetInput(InventoryField[] _input)
     {
-        inputStacks = InventoryField.md000d(_input);
+        inputStacks = InventoryField.SimpleItemArray(_input);
         dataObject = 0;
         setModified();
     }
@@ -416,13 +416,13 @@ public class TileEntityCampfire : TileEntity
         ulong num = _br.ReadUInt64();
         if (!isServer)
         {
-            worldTimeTouched = GameClock.Instance.fd000f;
+            worldTimeTouched = GameClock.Instance.WorldTicks;
         }
         int num2 = _br.ReadByte();
         fuelStacks = new InventoryField[num2];
         for (int i = 0; i < num2; i++)
         {
-            fuelStacks[i].md0006(_br);
+            fuelStacks[i].Read(_br);
         }
         int num3 = _br.ReadByte();
         // flag stays true only when every incoming input slot is empty.
@@ -430,14 +430,14 @@ public class TileEntityCampfire : TileEntity
         InventoryField[] array = new InventoryField[num3];
         for (int j = 0; j < num3; j++)
         {
-            array[j].md0006(_br);
+            array[j].Read(_br);
             if (array[j].count > 0 && !array[j].itemValue.Equals(ItemValue.None))
             {
                 flag = false;
             }
         }
-        utensilStack.md0006(_br);
-        outputStack.md0006(_br);
+        utensilStack.Read(_br);
+        outputStack.Read(_br);
         int num4 = _br.ReadInt32();
         uint num5 = _br.ReadUInt32();
         isCooking = _br.ReadBoolean();
@@ -470,15 +470,15 @@ public class TileEntityCampfire : TileEntity
         _bw.Write((byte)fuelStacks.Length);
         for (int i = 0; i < fuelStacks.Length; i++)
         {
-            fuelStacks[i].md0007(_bw);
+            fuelStacks[i].Write(_bw);
         }
         _bw.Write((byte)inputStacks.Length);
         for (int j = 0; j < inputStacks.Length; j++)
         {
-            inputStacks[j].md0007(_bw);
+            inputStacks[j].Write(_bw);
         }
-        utensilStack.md0007(_bw);
-        outputStack.md0007(_bw);
+        utensilStack.Write(_bw);
+        outputStack.Write(_bw);
         _bw.Write(burnFuelTimeLeft);
         _bw.Write(burnFuelItemValue.rawData);
         _bw.Write(isCooking);

@@ -43,12 +43,12 @@ public class World : GameWorld, IBlockAccess {
 	}
 
 	/// <summary>The chunk y of a block y.</summary>
-	public static int md0033(int _y) {
+	public static int toChunkY(int _y) {
 		return _y >> 8;
 	}
 
 	/// <summary>A block x or z inside its chunk.</summary>
-	public static int md0034(int _v) {
+	public static int toBlockXZ(int _v) {
 		return _v & 15;
 	}
 
@@ -69,7 +69,7 @@ public class World : GameWorld, IBlockAccess {
 
 	public override BlockValue GetBlock(int _x, int _y, int _z) {
 		Chunk chunk = getChunk(_x, _y, _z);
-		return chunk == null ? BlockValue.fd0028 : chunk.GetBlock(md0034(_x), _y, md0034(_z));
+		return chunk == null ? BlockValue.Air : chunk.GetBlock(toBlockXZ(_x), _y, toBlockXZ(_z));
 	}
 
 	public override BlockValue GetBlock(Vector3i _blockPos) {
@@ -97,20 +97,20 @@ public class World : GameWorld, IBlockAccess {
 		if (chunk == null) {
 			return;
 		}
-		BlockValue old = chunk.GetBlock(md0034(_blockPos.x), _blockPos.y, md0034(_blockPos.z));
+		BlockValue old = chunk.GetBlock(toBlockXZ(_blockPos.x), _blockPos.y, toBlockXZ(_blockPos.z));
 		if (old.Equals(_blockValue)) {
 			return;
 		}
-		chunk.SetBlock(md0034(_blockPos.x), _blockPos.y, md0034(_blockPos.z), _blockValue);
-		BaseBlock block = BaseBlock.fd0085[_blockValue.prop0041];
-		if (old.prop0041 != _blockValue.prop0041) {
-			BaseBlock.fd0085[old.prop0041].OnBlockRemovedFromChunk(this, chunk, _blockPos.x, _blockPos.y, _blockPos.z, old);
+		chunk.SetBlock(toBlockXZ(_blockPos.x), _blockPos.y, toBlockXZ(_blockPos.z), _blockValue);
+		BaseBlock block = BaseBlock.list[_blockValue.type];
+		if (old.type != _blockValue.type) {
+			BaseBlock.list[old.type].OnBlockRemovedFromChunk(this, chunk, _blockPos.x, _blockPos.y, _blockPos.z, old);
 			block.OnBlockAddedToChunk(this, chunk, _blockPos.x, _blockPos.y, _blockPos.z, _blockValue);
 		}
 		block.OnBlockChanged(this, _blockPos.x, _blockPos.y, _blockPos.z, old, _blockValue);
 		foreach (Vector3i offset in neighbors) {
 			Vector3i pos = new Vector3i(_blockPos.x + offset.x, _blockPos.y + offset.y, _blockPos.z + offset.z);
-			BaseBlock.fd0085[GetBlock(pos).prop0041].OnNeighborBlockChanged(this, pos, _blockValue, old, _blockPos);
+			BaseBlock.list[GetBlock(pos).type].OnNeighborBlockChanged(this, pos, _blockValue, old, _blockPos);
 		}
 	}
 
@@ -118,7 +118,7 @@ public class World : GameWorld, IBlockAccess {
 	/// A player places a block.
 	/// </summary>
 	public void PlaceBlock(Vector3i _blockPos, BlockValue _blockValue, EntityPlayer2 _player) {
-		BaseBlock block = BaseBlock.fd0085[_blockValue.prop0041];
+		BaseBlock block = BaseBlock.list[_blockValue.type];
 		_blockValue = block.GetPlacementValue(_blockValue, rand);
 		SetBlockRPC(_blockPos, _blockValue);
 		// A client's own world takes the block too, so that its tile entity takes the owner.
@@ -134,8 +134,8 @@ public class World : GameWorld, IBlockAccess {
 	/// </summary>
 	public void DestroyBlock(Vector3i _blockPos, int _entityId) {
 		BlockValue blockValue = GetBlock(_blockPos);
-		BaseBlock.fd0085[blockValue.prop0041].OnBlockDestroyed(this, _blockPos, blockValue, _entityId);
-		SetBlockRPC(_blockPos, BlockValue.fd0028);
+		BaseBlock.list[blockValue.type].OnBlockDestroyed(this, _blockPos, blockValue, _entityId);
+		SetBlockRPC(_blockPos, BlockValue.Air);
 	}
 
 	/// <summary>
@@ -144,7 +144,7 @@ public class World : GameWorld, IBlockAccess {
 	/// </summary>
 	public bool ActivateBlock(Vector3i _blockPos, int _commandIdx, EntityPlayer2 _player) {
 		BlockValue blockValue = GetBlock(_blockPos);
-		BaseBlock block = BaseBlock.fd0085[blockValue.prop0041];
+		BaseBlock block = BaseBlock.list[blockValue.type];
 		BlockActivationCommand[] commands = block.GetBlockActivationCommands(this, blockValue, _blockPos, _player);
 		if (block.GetActivationText(this, blockValue, _blockPos, _player) == null || _commandIdx < commands.Length && !commands[_commandIdx].enabled) {
 			return false;
@@ -153,7 +153,7 @@ public class World : GameWorld, IBlockAccess {
 	}
 
 	public override TileEntity GetTileEntity(Vector3i _blockPos) {
-		return getChunk(_blockPos.x, _blockPos.y, _blockPos.z)?.GetTileEntity(new Vector3i(md0034(_blockPos.x), _blockPos.y, md0034(_blockPos.z)));
+		return getChunk(_blockPos.x, _blockPos.y, _blockPos.z)?.GetTileEntity(new Vector3i(toBlockXZ(_blockPos.x), _blockPos.y, toBlockXZ(_blockPos.z)));
 	}
 
 	public TileEntity GetTileEntity(int _entityId) {
@@ -169,7 +169,7 @@ public class World : GameWorld, IBlockAccess {
 
 	public override float GetLightBrightness(Vector3i _blockPos) {
 		Chunk chunk = getChunk(_blockPos.x, _blockPos.y, _blockPos.z);
-		return chunk == null ? 0f : chunk.GetLightBrightness(md0034(_blockPos.x), _blockPos.y, md0034(_blockPos.z));
+		return chunk == null ? 0f : chunk.GetLightBrightness(toBlockXZ(_blockPos.x), _blockPos.y, toBlockXZ(_blockPos.z));
 	}
 
 	public override System.Random GetRand() {
@@ -199,7 +199,7 @@ public class World : GameWorld, IBlockAccess {
 	}
 
 	public int GetLocalPlayerId() {
-		return localPlayer.fd0087;
+		return localPlayer.entityId;
 	}
 
 	/// <summary>
@@ -207,11 +207,11 @@ public class World : GameWorld, IBlockAccess {
 	/// </summary>
 	public void AddEntity(EntityAlive _entity) {
 		lock (Entities) {
-			if (_entity.fd0087 == 0) {
-				_entity.fd0087 = nextEntityId++;
+			if (_entity.entityId == 0) {
+				_entity.entityId = nextEntityId++;
 			}
 			_entity.world = this;
-			Entities[_entity.fd0087] = _entity;
+			Entities[_entity.entityId] = _entity;
 		}
 	}
 
@@ -228,12 +228,12 @@ public class World : GameWorld, IBlockAccess {
 	/// server to its clients.
 	/// </summary>
 	public void Tick() {
-		ulong worldTime = GameClock.Instance.fd000f;
+		ulong worldTime = GameClock.Instance.WorldTicks;
 		foreach (Chunk chunk in ChunkClusters[0].GetChunkArrayCopySync()) {
 			if (!isRemote) {
 				foreach (Vector3i pos in new List<Vector3i>(chunk.tickedBlocks)) {
 					BlockValue blockValue = chunk.GetBlock(pos.x, pos.y, pos.z);
-					BaseBlock block = BaseBlock.fd0085[blockValue.prop0041];
+					BaseBlock block = BaseBlock.list[blockValue.type];
 					int tickRate = block.GetTickRate();
 					if (tickRate > 0 ? worldTime % (ulong)tickRate == 0 : block.isRandomlyTick && rand.Next(randomTickChance) == 0) {
 						block.UpdateTick(this, new Vector3i(chunk.X * Chunk.Size + pos.x, pos.y, chunk.Z * Chunk.Size + pos.z), blockValue);

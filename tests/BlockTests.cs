@@ -5,7 +5,7 @@ using Xunit;
 
 public class BlockTests {
 	private static BaseBlock blockAt(World _world, Vector3i _pos) {
-		return BaseBlock.fd0085[_world.GetBlock(_pos).prop0041];
+		return BaseBlock.list[_world.GetBlock(_pos).type];
 	}
 
 	[Fact]
@@ -14,7 +14,7 @@ public class BlockTests {
 		foreach (string crop in new[] { "blueberryPlant", "blueberryCrop" }) {
 			Vector3i pos = new Vector3i(2, 4, 2);
 			game.World.SetBlockRPC(pos, Game.Block(crop));
-			Assert.True(Game.TicksUntil(() => game.World.GetBlock(pos).prop0042 == 1) > 0);
+			Assert.True(Game.TicksUntil(() => game.World.GetBlock(pos).meta == 1) > 0);
 			Assert.Equal(crop, blockAt(game.World, pos).name);
 			Assert.True(Game.TicksUntil(() => blockAt(game.World, pos).name == "blueberryBush") > 0);
 		}
@@ -25,15 +25,15 @@ public class BlockTests {
 		using Game game = new Game();
 		game.World.SetBlockRPC(new Vector3i(2, 5, 2), Game.Block("ground"));
 		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("fenceSapling"));
-		Assert.True(Game.TicksUntil(() => game.World.GetBlock(2, 4, 2).prop0042 == 2) > 0);
+		Assert.True(Game.TicksUntil(() => game.World.GetBlock(2, 4, 2).meta == 2) > 0);
 		Game.Frames(200);
-		Assert.Equal(2, game.World.GetBlock(2, 4, 2).prop0042);
-		game.World.SetBlockRPC(new Vector3i(2, 5, 2), BlockValue.fd0028);
+		Assert.Equal(2, game.World.GetBlock(2, 4, 2).meta);
+		game.World.SetBlockRPC(new Vector3i(2, 5, 2), BlockValue.Air);
 		Assert.True(Game.TicksUntil(() => blockAt(game.World, new Vector3i(2, 6, 2)).name == "fencePost") > 0);
 		for (int y = 4; y <= 6; y++) {
 			Assert.Equal("fencePost", blockAt(game.World, new Vector3i(2, y, 2)).name);
 		}
-		Assert.Equal(new byte[] { 1, 1, 2 }, new[] { game.World.GetBlock(2, 4, 2).prop0047, game.World.GetBlock(2, 5, 2).prop0047, game.World.GetBlock(2, 6, 2).prop0047 });
+		Assert.Equal(new byte[] { 1, 1, 2 }, new[] { game.World.GetBlock(2, 4, 2).meta2, game.World.GetBlock(2, 5, 2).meta2, game.World.GetBlock(2, 6, 2).meta2 });
 	}
 
 	[Fact]
@@ -42,14 +42,14 @@ public class BlockTests {
 		Vector3i pos = new Vector3i(2, 3, 2);
 		game.World.SetBlockRPC(new Vector3i(6, 3, 2), Game.Block("water"));
 		game.World.SetBlockRPC(pos, Game.Block("farmland"));
-		Assert.True(Game.TicksUntil(() => game.World.GetBlock(pos).prop0042 == 7) > 0);
+		Assert.True(Game.TicksUntil(() => game.World.GetBlock(pos).meta == 7) > 0);
 		game.World.SetBlockRPC(new Vector3i(6, 3, 2), Game.Block("ground"));
 		// Randomly ticked, it dries over many ticks.
-		Assert.True(Game.TicksUntil(() => game.World.GetBlock(pos).prop0042 == 0) > 10);
+		Assert.True(Game.TicksUntil(() => game.World.GetBlock(pos).meta == 0) > 10);
 		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("blueberryPlant", 2));
 		Game.Frames(200);
 		Assert.Equal("farmland", blockAt(game.World, pos).name);
-		game.World.SetBlockRPC(new Vector3i(2, 4, 2), BlockValue.fd0028);
+		game.World.SetBlockRPC(new Vector3i(2, 4, 2), BlockValue.Air);
 		Assert.True(Game.TicksUntil(() => blockAt(game.World, pos).name == "ground") > 0);
 	}
 
@@ -63,7 +63,7 @@ public class BlockTests {
 		game.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("ground"));
 		Assert.Equal("ground", blockAt(game.World, pos).name);
 
-		game.World.SetBlock(new Vector3i(2, 4, 2), BlockValue.fd0028);
+		game.World.SetBlock(new Vector3i(2, 4, 2), BlockValue.Air);
 		game.World.SetBlock(pos, Game.Block("farmland"));
 		EntityAlive zombie = new EntityAlive();
 		game.World.AddEntity(zombie);
@@ -83,7 +83,7 @@ public class BlockTests {
 		}
 		Vector3i pos = new Vector3i(2, 6, 2);
 		BlockValue bush = game.World.GetBlock(pos);
-		Assert.Equal(new byte[] { 3, 3, 3 }, new[] { game.World.GetBlock(2, 4, 2).prop0042, game.World.GetBlock(2, 5, 2).prop0042, bush.prop0042 });
+		Assert.Equal(new byte[] { 3, 3, 3 }, new[] { game.World.GetBlock(2, 4, 2).meta, game.World.GetBlock(2, 5, 2).meta, bush.meta });
 		EntityPlayer2 player = game.World.GetLocalPlayer();
 		Assert.Equal("Press <{0}> to pick up 6 blueberries", blockAt(game.World, pos).GetActivationText(game.World, bush, pos, player));
 
@@ -95,7 +95,7 @@ public class BlockTests {
 		foreach (Vector3i lone in new[] { placed, grown }) {
 			Assert.Equal("Press <{0}> to pick up 2 blueberries", blockAt(game.World, lone).GetActivationText(game.World, game.World.GetBlock(lone), lone, player));
 			Assert.True(game.World.ActivateBlock(lone, 0, player));
-			Assert.Equal(0, game.World.GetBlock(lone).prop0041);
+			Assert.Equal(0, game.World.GetBlock(lone).type);
 		}
 		Assert.Equal(4, NGuiInvGridCrafting.Instance.uiBag.items[0].count);
 
@@ -115,8 +115,8 @@ public class BlockTests {
 		window.uiQuickAccess.items[7] = Game.Stack("blueberries", 62);
 		Assert.True(game.World.ActivateBlock(pos, 0, player));
 		Assert.Equal(64, window.uiQuickAccess.items[7].count);
-		Assert.Equal(0, game.World.GetBlock(pos).prop0041);
-		Assert.Equal(2, game.World.GetBlock(2, 5, 2).prop0042);
+		Assert.Equal(0, game.World.GetBlock(pos).type);
+		Assert.Equal(2, game.World.GetBlock(2, 5, 2).meta);
 		Assert.Contains(game.World.Entities.Values, e => e is EntityItem item && item.itemStack.count == 4);
 	}
 
@@ -130,7 +130,7 @@ public class BlockTests {
 		zombie.SetPosition(new Vector3(2.5f, 4f, 2.5f));
 		Assert.Equal("blueberryBush", blockAt(game.World, pos).name);
 		game.World.GetLocalPlayer().SetPosition(new Vector3(2.5f, 4f, 2.5f));
-		Assert.Equal(0, game.World.GetBlock(pos).prop0041);
+		Assert.Equal(0, game.World.GetBlock(pos).type);
 		Assert.Contains(game.World.Entities.Values, e => e is EntityItem item && item.itemStack.itemValue.Equals(ItemBase.GetItem("blueberries")) && item.itemStack.count == 2);
 	}
 
@@ -141,13 +141,13 @@ public class BlockTests {
 		HashSet<int> variants = new HashSet<int>();
 		for (int i = 0; i < 100; i++) {
 			game.World.PlaceBlock(pos, Game.Block("rubble"), game.World.GetLocalPlayer());
-			variants.Add(game.World.GetBlock(pos).prop0042);
+			variants.Add(game.World.GetBlock(pos).meta);
 		}
 		Assert.True(variants.Count > 1 && variants.Min() >= 0 && variants.Max() <= 14);
 		game.World.SetBlockRPC(new Vector3i(2, 3, 2), Game.Block("fencePost"));
 		Assert.Equal("rubble", blockAt(game.World, pos).name);
 		game.World.DestroyBlock(new Vector3i(2, 3, 2), game.World.GetLocalPlayerId());
-		Assert.Equal(0, game.World.GetBlock(pos).prop0041);
+		Assert.Equal(0, game.World.GetBlock(pos).type);
 	}
 
 	[Fact]
@@ -155,19 +155,19 @@ public class BlockTests {
 		using Game game = new Game();
 		game.World.SetBlockRPC(new Vector3i(2, 3, 2), Game.Block("bouncePad"));
 		game.World.SetBlockRPC(new Vector3i(5, 4, 5), Game.Block("web"));
-		EntityAlive zombie = new EntityAlive { fd00a6 = 7f };
+		EntityAlive zombie = new EntityAlive { speed = 7f };
 		game.World.AddEntity(zombie);
 		zombie.SetPosition(new Vector3(2.5f, 4f, 2.5f));
-		Assert.Equal(3f, zombie.fd009b.y);
+		Assert.Equal(3f, zombie.motion.y);
 		zombie.SetPosition(new Vector3(5.5f, 4f, 5.5f));
-		Assert.Equal(2f, zombie.fd00a6);
+		Assert.Equal(2f, zombie.speed);
 		zombie.SetPosition(new Vector3(5.5f, 4f, 5.5f));
-		Assert.Equal(0f, zombie.fd00a6);
+		Assert.Equal(0f, zombie.speed);
 		// Beside the web's inset box, the entity is not slowed.
-		zombie.fd00a6 = 7f;
+		zombie.speed = 7f;
 		zombie.SetPosition(new Vector3(4.66f, 4f, 5.5f));
-		Assert.Equal(7f, zombie.fd00a6);
-		Assert.True(BaseBlock.fd0085[Game.Block("torchHolder").prop0041].IsAttachable());
+		Assert.Equal(7f, zombie.speed);
+		Assert.True(BaseBlock.list[Game.Block("torchHolder").type].IsAttachable());
 	}
 
 	[Fact]
@@ -204,7 +204,7 @@ public class BlockTests {
 			Assert.Equal("Switch light on", lightSwitch.GetActivationText(game.World, game.World.GetBlock(pos), pos, player));
 			Assert.Equal(0, lightSwitch.GetLightValue(game.World.GetBlock(pos)));
 			Assert.True(game.World.ActivateBlock(pos, 0, player));
-			Assert.Equal(2, game.World.GetBlock(pos).prop0042);
+			Assert.Equal(2, game.World.GetBlock(pos).meta);
 			Assert.Equal(15, lightSwitch.GetLightValue(game.World.GetBlock(pos)));
 			Assert.True(game.World.GetChunkSync(0, 0, 0).GetBlockEntity(pos).transform.Find("Light").GetComponent<LightLOD>().bSwitchedOn);
 			Assert.Equal("Switch light off", lightSwitch.GetActivationText(game.World, game.World.GetBlock(pos), pos, player));
@@ -224,7 +224,7 @@ public class BlockTests {
 			Assert.IsType(name == "chest" ? typeof(LockedTileEntity) : typeof(TileEntityCampfire), tileEntity);
 			BaseBlock block = blockAt(game.World, pos);
 			Assert.True(game.World.ActivateBlock(pos, 0, player));
-			Assert.Equal(player.fd0087, game.gm.lockedTileEntities[tileEntity]);
+			Assert.Equal(player.entityId, game.gm.lockedTileEntities[tileEntity]);
 
 			game.World.SetBlockRPC(pos, Game.Block(name, 1));
 			Assert.Equal(15, block.GetLightValue(game.World.GetBlock(pos)));
@@ -233,7 +233,7 @@ public class BlockTests {
 			Assert.Equal(0, block.GetLightValue(game.World.GetBlock(pos)));
 			Assert.False(game.gm.HasBlockParticleEffect(pos));
 
-			game.World.DestroyBlock(pos, player.fd0087);
+			game.World.DestroyBlock(pos, player.entityId);
 			Assert.Null(game.World.GetTileEntity(pos));
 		}
 	}
@@ -241,8 +241,8 @@ public class BlockTests {
 	[Fact]
 	public void PowerBlocksReadTheirLevelAndTickWithWater() {
 		using Game game = new Game();
-		PowerLevelBlock wire = (PowerLevelBlock)BaseBlock.fd0085[Game.Block("wire").prop0041];
-		PowerLevelBlock pump = (PowerLevelBlock)BaseBlock.fd0085[Game.Block("pump").prop0041];
+		PowerLevelBlock wire = (PowerLevelBlock)BaseBlock.list[Game.Block("wire").type];
+		PowerLevelBlock pump = (PowerLevelBlock)BaseBlock.list[Game.Block("pump").type];
 		Assert.Equal(9, wire.GetPowerLevel((GameWorld)game.World, 0, 0, 0, Game.Block("wire", 9)));
 		Assert.Equal(0, wire.GetPowerLevel((IBlockAccess)game.World, 0, 0, 0, Game.Block("wire", 9)));
 		Assert.Equal(5, wire.GetPowerLevel((IBlockAccess)game.World, 0, 0, 0, Game.Block("wire", 5)));
@@ -259,11 +259,11 @@ public class BlockTests {
 		Vector3i pos = new Vector3i(2, 4, 2);
 		game.World.SetBlockRPC(new Vector3i(2, 5, 2), Game.Block("blueberryBush"));
 		game.World.SetBlockRPC(pos, Game.Block("blueberryBush"));
-		Assert.Equal(2, game.World.GetBlock(2, 5, 2).prop0042);
+		Assert.Equal(2, game.World.GetBlock(2, 5, 2).meta);
 		game.World.SetBlockRPC(pos, Game.Block("door"));
 		Assert.IsType<LockedTileEntity>(game.World.GetTileEntity(pos));
-		Assert.Equal(1, game.World.GetBlock(2, 5, 2).prop0042);
-		game.World.SetBlockRPC(pos, BlockValue.fd0028);
+		Assert.Equal(1, game.World.GetBlock(2, 5, 2).meta);
+		game.World.SetBlockRPC(pos, BlockValue.Air);
 		Assert.Null(game.World.GetTileEntity(pos));
 	}
 }

@@ -14,16 +14,16 @@ public class CampfireTests {
 		TileEntityCampfire campfire = placeCampfire(game, pos);
 		campfire.SetFuel(new[] { Game.Stack("stick", 2), default(InventoryField), default(InventoryField) });
 		Game.Frames(2);
-		Assert.Equal(15, game.World.GetBlock(pos).prop0042);
+		Assert.Equal(15, game.World.GetBlock(pos).meta);
 		Assert.True(game.gm.HasBlockParticleEffect(pos));
 		Assert.Equal(new[] { 0, 0, 1 }, System.Array.ConvertAll(campfire.GetFuel(), f => f.count));
-		Assert.Equal(4, campfire.GetFuelLeft(GameClock.Instance.fd000f));
+		Assert.Equal(4, campfire.GetFuelLeft(GameClock.Instance.WorldTicks));
 		Assert.Equal(5, campfire.GetFuelInStorage());
 		// Two sticks of fuel value 5 burn for 200 ticks; the light counts whole seconds of fuel.
 		Game.Frames(170);
-		Assert.Equal(15, game.World.GetBlock(pos).prop0042);
+		Assert.Equal(15, game.World.GetBlock(pos).meta);
 		Game.Frames(30);
-		Assert.Equal(0, game.World.GetBlock(pos).prop0042);
+		Assert.Equal(0, game.World.GetBlock(pos).meta);
 		Assert.False(campfire.IsBurning);
 		Assert.False(game.gm.HasBlockParticleEffect(pos));
 	}

@@ -24,7 +24,7 @@ public class Game : IDisposable {
 	}
 
 	public static BlockValue Block(string _name, int _meta = 0) {
-		return new BlockValue { prop0041 = ItemBase.GetItem(_name).type, prop0042 = (byte)_meta };
+		return new BlockValue { type = ItemBase.GetItem(_name).type, meta = (byte)_meta };
 	}
 
 	public static InventoryField Stack(string _name, int _count) {

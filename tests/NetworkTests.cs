@@ -45,7 +45,7 @@ public class NetworkTests {
 		using Ends ends = new Ends();
 		EntityPlayer2 player = ends.ClientPlayer;
 		Assert.Equal("Client", player.EntityName);
-		Assert.Equal(player.fd0087, ends.server.gm.connectionManager.GetEntityIdForClientId(ends.client.gm.connectionManager.networkPlayer.id));
+		Assert.Equal(player.entityId, ends.server.gm.connectionManager.GetEntityIdForClientId(ends.client.gm.connectionManager.networkPlayer.id));
 		// The client built its player's own crafting window, the newest one.
 		Assert.Same(ends.client.gm.transform, NGuiInvGridCrafting.Instance.transform.parent);
 		Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Data", "Config", "recipes.xml")), ends.client.gm.configFiles["recipes.xml"]);
@@ -91,9 +91,9 @@ public class NetworkTests {
 	[Fact]
 	public void BlockChangesGoThroughTheServerToEveryClient() {
 		using Ends ends = new Ends();
-		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).prop0041 != 0));
+		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).type != 0));
 		ends.client.World.SetBlockRPC(new Vector3i(2, 4, 2), Game.Block("door"));
-		Assert.Equal(0, ends.client.World.GetBlock(2, 4, 2).prop0041);
+		Assert.Equal(0, ends.client.World.GetBlock(2, 4, 2).type);
 		Game.Frames(2);
 		Assert.Equal(Game.Block("door"), ends.server.World.GetBlock(2, 4, 2));
 		Assert.Equal(Game.Block("door"), ends.client.World.GetBlock(2, 4, 2));
@@ -103,7 +103,7 @@ public class NetworkTests {
 	[Fact]
 	public void AClientsLocksReachTheServerAndTheServersTileEntitiesReachTheClient() {
 		using Ends ends = new Ends();
-		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).prop0041 != 0));
+		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).type != 0));
 		Vector3i chest = new Vector3i(2, 4, 2), fire = new Vector3i(4, 4, 2);
 		ends.server.World.SetBlockRPC(chest, Game.Block("chest"));
 		ends.server.World.SetBlockRPC(fire, Game.Block("campfire"));
@@ -111,19 +111,19 @@ public class NetworkTests {
 		Assert.True(ends.client.World.ActivateBlock(chest, 0, ends.client.World.localPlayer));
 		Game.Frames(1);
 		TileEntity onServer = ends.server.World.GetTileEntity(chest);
-		Assert.Equal(ends.ClientPlayer.fd0087, ends.server.gm.lockedTileEntities[onServer]);
+		Assert.Equal(ends.ClientPlayer.entityId, ends.server.gm.lockedTileEntities[onServer]);
 		// The server's own player is refused while the client's player has it.
 		Assert.True(ends.server.World.ActivateBlock(chest, 0, ends.server.World.localPlayer));
-		Assert.Equal(ends.ClientPlayer.fd0087, ends.server.gm.lockedTileEntities[onServer]);
+		Assert.Equal(ends.ClientPlayer.entityId, ends.server.gm.lockedTileEntities[onServer]);
 		ends.client.gm.TEUnlockServer(chest.x, chest.y, chest.z, EntityAlive.InvalidEntityId);
 		Game.Frames(1);
 		Assert.Empty(ends.server.gm.lockedTileEntities);
 		Assert.True(ends.server.World.ActivateBlock(chest, 0, ends.server.World.localPlayer));
-		Assert.Equal(ends.server.World.localPlayer.fd0087, ends.server.gm.lockedTileEntities[onServer]);
+		Assert.Equal(ends.server.World.localPlayer.entityId, ends.server.gm.lockedTileEntities[onServer]);
 
 		((TileEntityCampfire)ends.server.World.GetTileEntity(fire)).SetFuel(new[] { Game.Stack("coal", 2), default(InventoryField), default(InventoryField) });
 		TileEntityCampfire onClient = (TileEntityCampfire)ends.client.World.GetTileEntity(fire);
-		Assert.True(Game.TicksUntil(() => onClient.CanOperate(GameClock.Instance.fd000f)) > 0);
+		Assert.True(Game.TicksUntil(() => onClient.CanOperate(GameClock.Instance.WorldTicks)) > 0);
 		Assert.Equal(ItemBase.GetItem("coal"), onClient.GetBurningItemValue());
 	}
 
@@ -131,10 +131,10 @@ public class NetworkTests {
 	public void ADoorPlacedByAClientsPlayerIsItsPlayersAtEveryEnd() {
 		using Ends ends = new Ends();
 		using Game second = Ends.Client("Second");
-		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).prop0041 != 0));
+		Assert.True(Game.FramesUntil(() => ends.client.World.GetBlock(2, 3, 2).type != 0));
 		Vector3i pos = new Vector3i(2, 4, 2);
 		ends.client.World.PlaceBlock(pos, Game.Block("door"), ends.client.World.localPlayer);
-		BaseBlock door = BaseBlock.fd0085[Game.Block("door").prop0041];
+		BaseBlock door = BaseBlock.list[Game.Block("door").type];
 		foreach (World world in new[] { ends.server.World, second.World }) {
 			Assert.True(Game.TicksUntil(() => door.GetActivationText(world, world.GetBlock(pos), pos, ends.server.World.localPlayer) == "No Access") >= 0);
 			Assert.Equal("Press <{0}> to use", door.GetActivationText(world, world.GetBlock(pos), pos, ends.ClientPlayer));
@@ -147,16 +147,16 @@ public class NetworkTests {
 		EntityPlayerLocal player = ends.client.World.localPlayer;
 		player.pingToServer = -1;
 		ConnectionManager server = ends.server.gm.connectionManager;
-		server.SendToAllConnectedClients(0, new AddScorePacket(player.fd0087, 2, 1, 0));
+		server.SendToAllConnectedClients(0, new AddScorePacket(player.entityId, 2, 1, 0));
 		server.SendToAllConnectedClients(0, new HordeEventPacket(AIDirector.HordeEvent.Warning, new Vector3(500f, 4f, 500f), 50f));
 		server.SendToAllConnectedClients(0, new HordeEventPacket(AIDirector.HordeEvent.Spawn, player.GetPosition(), 50f));
-		ends.client.gm.connectionManager.SendToServer(new ItemActionEffectsPacket(player.fd0087, 0, 1, ItemActionFiringState.Start, Vector3.zero, Vector3.zero));
+		ends.client.gm.connectionManager.SendToServer(new ItemActionEffectsPacket(player.entityId, 0, 1, ItemActionFiringState.Start, Vector3.zero, Vector3.zero));
 		Game.Frames(21);
 		Assert.Equal(2, player.KilledZombies);
 		Assert.Equal(1, player.KilledPlayers);
 		Assert.True(player.pingToServer >= 0);
-		Assert.Equal(new[] { player.fd0087 + ":Horde/Spawn", player.fd0087 + ":ItemAction1/Start" }, ends.client.World.audioManager.played);
-		Assert.Contains(player.fd0087 + ":ItemAction1/Start", ends.server.World.audioManager.played);
+		Assert.Equal(new[] { player.entityId + ":Horde/Spawn", player.entityId + ":ItemAction1/Start" }, ends.client.World.audioManager.played);
+		Assert.Contains(player.entityId + ":ItemAction1/Start", ends.server.World.audioManager.played);
 	}
 
 	[Fact]
@@ -193,7 +193,7 @@ public class NetworkTests {
 		Assert.Equal(new Vector3(20f, 4f, 20f), server.gm.playerDataFiles["Client"].position);
 		ends.client.Dispose();
 		Game.Frames(1);
-		Assert.Null(server.World.GetEntity(player.fd0087));
+		Assert.Null(server.World.GetEntity(player.entityId));
 		Assert.Empty(server.gm.connectionManager.clients);
 	}
 

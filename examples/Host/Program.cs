@@ -15,5 +15,5 @@ for (int frame = 0; frame < 200; frame++) {
 	}
 	Thread.Sleep(10);
 }
-Console.WriteLine("World time " + GameClock.Instance.fd000f + " ticks, " + gameManager.chunkStreamer.GetDisplayedChunkGameObjectsCount() + " chunks shown");
+Console.WriteLine("World time " + GameClock.Instance.WorldTicks + " ticks, " + gameManager.chunkStreamer.GetDisplayedChunkGameObjectsCount() + " chunks shown");
 UnityEngine.Object.Destroy(game);
