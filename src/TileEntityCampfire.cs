@@ -117,18 +117,18 @@ public class TileEntityCampfire : TileEntity
             return;
         }
 
-        bool flag2 = false;
+        bool changed = false;
         // Change flags are cleared each tick. The burn and cook steps set the bits for this tick
         // only.
         this.dataObject = 0;
         // getElapsedTicks also advances worldTimeTouched.
-        int num = this.getElapsedTicks(world);
-        flag2 |= this.burnFuelTick(num);
+        int elapsedTicks = this.getElapsedTicks(world);
+        changed |= this.burnFuelTick(elapsedTicks);
         if (this.isCooking)
         {
-            flag2 |= this.cookTick(world, num);
+            changed |= this.cookTick(world, elapsedTicks);
         }
-        if (flag2)
+        if (changed)
         {
             // setModified also recalculates stored fuel.
             this.setModified();
@@ -225,18 +225,15 @@ public class TileEntityCampfire : TileEntity
 
     private bool burnFuelTick(int elapsedTicks)
     {
-        bool flag = true;
-
-        bool a = false;
+        bool changed = false;
         if (this.storedFuelTimeLeft + this.burnFuelTimeLeft > 0)
         {
-            int num = (int)((float)elapsedTicks * 1f);
-            this.burnFuelTimeLeft -= num;
+            this.burnFuelTimeLeft -= (int)(elapsedTicks * burnSpeed);
             // Each item pulled from the last slot adds its fuel value times 20 ticks. For example,
             // a value of 15 adds 300.
             while (this.burnFuelTimeLeft < 0)
             {
-                a |= this.moveFuelDown(this.fuelStacks);
+                changed |= this.moveFuelDown(this.fuelStacks);
                 if (!this.fuelStacks[this.fuelStacks.Length - 1].IsEmpty())
                 {
                     this.burnFuelItemValue = this.fuelStacks[this.fuelStacks.Length - 1].itemValue;
@@ -249,28 +246,28 @@ public class TileEntityCampfire : TileEntity
                     this.dataObject |= TileEntityCampfire.ChangedFuel;
                 }
             }
-            a |= flag;
+            changed = true;
         }
         // Compaction also runs when nothing is burning, so stacks placed in lower slots still
         // settle toward the last slot.
-        a |= this.moveFuelDown(this.fuelStacks);
-        return a;
+        changed |= this.moveFuelDown(this.fuelStacks);
+        return changed;
     }
 
     private int getElapsedTicks(World world)
     {
-        int num = (int)(GameClock.Instance.WorldTicks - this.worldTimeTouched);
+        int elapsedTicks = (int)(GameClock.Instance.WorldTicks - this.worldTimeTouched);
         this.worldTimeTouched = GameClock.Instance.WorldTicks;
         // The timestamp is reset on every call, so a second call in the same tick measures from
         // this one. Example: clock 1200 and last touch 1000 give 200 before capping.
-        return BlockHelper.FastMin(num, (int)((float)(this.storedFuelTimeLeft + this.burnFuelTimeLeft) / 1f));
+        return BlockHelper.FastMin(elapsedTicks, (int)((this.storedFuelTimeLeft + this.burnFuelTimeLeft) / burnSpeed));
     }
 
     public bool IsBurning
     {
         get
         {
-            return !(storedFuelTimeLeft + burnFuelTimeLeft <= 0);
+            return storedFuelTimeLeft + burnFuelTimeLeft > 0;
         }
     }
 
@@ -305,8 +302,8 @@ public class TileEntityCampfire : TileEntity
         {
             return burnFuelTimeLeft / 20;
         }
-        float num = (float)(_worldTimeInTicks - worldTimeTouched) * 1f;
-        return (int)Math.Max((float)burnFuelTimeLeft - num, 0f) / 20;
+        float burnt = (_worldTimeInTicks - worldTimeTouched) * burnSpeed;
+        return (int)Math.Max(burnFuelTimeLeft - burnt, 0f) / 20;
     }
 
     public int GetFuelInStorage()
@@ -413,40 +410,40 @@ public class TileEntityCampfire : TileEntity
         wasCooking = isCooking;
         // Fields are read in the exact order write emits them. The stored timestamp is consumed to
         // keep the stream aligned, and clients restamp with their own clock.
-        ulong num = _br.ReadUInt64();
+        _br.ReadUInt64();
         if (!isServer)
         {
             worldTimeTouched = GameClock.Instance.WorldTicks;
         }
-        int num2 = _br.ReadByte();
-        fuelStacks = new InventoryField[num2];
-        for (int i = 0; i < num2; i++)
+        int fuelCount = _br.ReadByte();
+        fuelStacks = new InventoryField[fuelCount];
+        for (int i = 0; i < fuelCount; i++)
         {
             fuelStacks[i].Read(_br);
         }
-        int num3 = _br.ReadByte();
-        // flag stays true only when every incoming input slot is empty.
-        bool flag = true;
-        InventoryField[] array = new InventoryField[num3];
-        for (int j = 0; j < num3; j++)
+        int inputCount = _br.ReadByte();
+        // inputEmpty stays true only when every incoming input slot is empty.
+        bool inputEmpty = true;
+        InventoryField[] input = new InventoryField[inputCount];
+        for (int j = 0; j < inputCount; j++)
         {
-            array[j].Read(_br);
-            if (array[j].count > 0 && !array[j].itemValue.Equals(ItemValue.None))
+            input[j].Read(_br);
+            if (input[j].count > 0 && !input[j].itemValue.Equals(ItemValue.None))
             {
-                flag = false;
+                inputEmpty = false;
             }
         }
         utensilStack.Read(_br);
         outputStack.Read(_br);
-        int num4 = _br.ReadInt32();
-        uint num5 = _br.ReadUInt32();
+        int burnTimeLeft = _br.ReadInt32();
+        uint burnItemRawData = _br.ReadUInt32();
         isCooking = _br.ReadBoolean();
         cookingTimeLeft = _br.ReadSingle();
         // && binds tighter than ||. Outside these cases a client keeps its own input slots and
         // discards the incoming ones.
-        if (this.isOpeningUI && !flag || this.isCooking || this.wasCooking || this.isServer)
+        if (this.isOpeningUI && !inputEmpty || this.isCooking || this.wasCooking || this.isServer)
         {
-            this.inputStacks = array;
+            this.inputStacks = input;
             this.isOpeningUI = false;
             this.wasCooking = false;
         }
@@ -454,8 +451,8 @@ public class TileEntityCampfire : TileEntity
         // Burn state from the stream is applied only on clients. The server keeps its own values.
         if (!isServer)
         {
-            burnFuelTimeLeft = num4;
-            burnFuelItemValue.rawData = num5;
+            burnFuelTimeLeft = burnTimeLeft;
+            burnFuelItemValue.rawData = burnItemRawData;
         }
         recalcStoredFuel();
         // The recipe is not serialized. It is re-derived from the input slots and utensil.
