@@ -25,9 +25,9 @@ public class AddScorePacket : NetPackage
     public override void Read(BinaryReader _reader)
     {
         this.ScoreEntityId = _reader.ReadInt32();
-        this.ZombieKills = (int) _reader.ReadInt16();
-        this.PlayerKills = (int) _reader.ReadInt16();
-        this.otherTeamNumber = (int) _reader.ReadInt16();
+        this.ZombieKills = _reader.ReadInt16();
+        this.PlayerKills = _reader.ReadInt16();
+        this.otherTeamNumber = _reader.ReadInt16();
     }
 
     public override void Write(BinaryWriter _writer)

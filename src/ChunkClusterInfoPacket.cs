@@ -25,8 +25,8 @@ public class ChunkClusterInfoPacket : NetPackage
 
     public override void Read(BinaryReader _reader)
     {
-        this.id = (int) _reader.ReadUInt16();
-        this.blockSize = (int) _reader.ReadUInt16();
+        this.id = _reader.ReadUInt16();
+        this.blockSize = _reader.ReadUInt16();
         this.chunkMinPos = new Vector2i(_reader.ReadInt32(), _reader.ReadInt32());
         this.chunkMaxPos = new Vector2i(_reader.ReadInt32(), _reader.ReadInt32());
         this.isResizable = _reader.ReadBoolean();

@@ -13,11 +13,11 @@ public class ClientInfoPacket : NetPackage
     {
         this.entityIds.Clear();
         this.pings.Clear();
-        int num = (int) _reader.ReadUInt16();
-        for (int index = 0; index < num; ++index)
+        int count = _reader.ReadUInt16();
+        for (int index = 0; index < count; ++index)
         {
             this.entityIds.Add(_reader.ReadInt32());
-            this.pings.Add((int) _reader.ReadInt16());
+            this.pings.Add(_reader.ReadInt16());
         }
     }
 

@@ -12,7 +12,7 @@ public class GameStatsPacket : NetPackage
     public GameStatsPacket(GameStats _gs)
     {
         MemoryStream memoryStream = new MemoryStream();
-        _gs.Write(new BinaryWriter((Stream) memoryStream));
+        _gs.Write(new BinaryWriter(memoryStream));
         this.data = memoryStream.ToArray();
     }
 
@@ -20,7 +20,7 @@ public class GameStatsPacket : NetPackage
 
     public override void Read(BinaryReader _reader)
     {
-        int count = (int) _reader.ReadInt16();
+        int count = _reader.ReadInt16();
         this.data = _reader.ReadBytes(count);
     }
 

@@ -22,8 +22,7 @@ public class HordeEventPacket : NetPackage
 
     public override void Read(BinaryReader _reader)
     {
-        int num = (int) _reader.ReadByte();
-        this.hordeEvent = (AIDirector.HordeEvent) num;
+        this.hordeEvent = (AIDirector.HordeEvent) _reader.ReadByte();
         this.position[0] = _reader.ReadSingle();
         this.position[1] = _reader.ReadSingle();
         this.position[2] = _reader.ReadSingle();

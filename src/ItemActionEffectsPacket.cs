@@ -51,9 +51,9 @@ public class ItemActionEffectsPacket : NetPackage
         _writer.Write(this.slotIdx);
         _writer.Write(this.actionIdx);
         _writer.Write((byte) this.firingState);
-        bool _value = !this.startPos.Equals(Vector3.zero) || !this.direction.Equals(Vector3.zero);
-        _writer.Write(_value);
-        if (!_value)
+        bool hasPositions = !this.startPos.Equals(Vector3.zero) || !this.direction.Equals(Vector3.zero);
+        _writer.Write(hasPositions);
+        if (!hasPositions)
             return;
         VectorIO.Write(_writer, this.startPos);
         VectorIO.Write(_writer, this.direction);
@@ -64,9 +64,9 @@ public class ItemActionEffectsPacket : NetPackage
         if (_world == null)
             return;
         if (!_world.IsRemote())
-            _world.GetGameManager().ItemActionEffectsServer(this.entityId, (int) this.slotIdx, (int) this.actionIdx, (int) this.firingState, this.startPos, this.direction);
+            _world.GetGameManager().ItemActionEffectsServer(this.entityId, this.slotIdx, this.actionIdx, (int) this.firingState, this.startPos, this.direction);
         else
-            _world.GetGameManager().ItemActionEffectsClient(this.entityId, (int) this.slotIdx, (int) this.actionIdx, (int) this.firingState, this.startPos, this.direction);
+            _world.GetGameManager().ItemActionEffectsClient(this.entityId, this.slotIdx, this.actionIdx, (int) this.firingState, this.startPos, this.direction);
     }
 
     public override int GetSize() => 50;

@@ -22,7 +22,7 @@ public class PlayerIdPacket : NetPackage
     public override void Read(BinaryReader _reader)
     {
         this.id = _reader.ReadInt32();
-        this.teamNumber = (int) _reader.ReadInt16();
+        this.teamNumber = _reader.ReadInt16();
         this.playerDataFile = new PlayerDataFile();
         this.playerDataFile.Read(_reader, uint.MaxValue);
     }

@@ -13,8 +13,8 @@ public class RecipesListPacket : NetPackage
     public override void Read(BinaryReader _reader)
     {
         this.recipes.Clear();
-        int num = _reader.ReadInt32();
-        for (int index = 0; index < num; ++index)
+        int count = _reader.ReadInt32();
+        for (int index = 0; index < count; ++index)
         {
             Recipe recipe = new Recipe();
             recipe.Read(_reader);
@@ -46,9 +46,9 @@ public class RecipesListPacket : NetPackage
         if (RecipesListPacket.cachedSize == 0 && CraftingManager.GetAllRecipes().Length > 0)
         {
             MemoryStream memoryStream = new MemoryStream();
-            BinaryWriter _writer = new BinaryWriter((Stream) memoryStream);
-            this.Write(_writer);
-            RecipesListPacket.cachedSize = (int) _writer.BaseStream.Length;
+            BinaryWriter writer = new BinaryWriter(memoryStream);
+            this.Write(writer);
+            RecipesListPacket.cachedSize = (int) writer.BaseStream.Length;
         }
         return RecipesListPacket.cachedSize;
     }

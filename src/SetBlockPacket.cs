@@ -23,10 +23,10 @@ public class SetBlockPacket : NetPackage
     {
         this.playerId = _reader.ReadString();
         if (this.playerId.Length == 0)
-            this.playerId = (string) null;
-        int num = (int) _reader.ReadInt16();
+            this.playerId = null;
+        int count = _reader.ReadInt16();
         this.blockChanges = new List<BlockChangeInfo>();
-        for (int index = 0; index < num; ++index)
+        for (int index = 0; index < count; ++index)
         {
             BlockChangeInfo blockChangeInfo = new BlockChangeInfo();
             blockChangeInfo.Read(_reader);

@@ -29,7 +29,7 @@ public class SpawnPlayerPacket : NetPackage
         this.playerName = _reader.ReadString();
         this.className = _reader.ReadString();
         this.skinTexture = _reader.ReadString();
-        this.chunkViewDim = (int) _reader.ReadInt16();
+        this.chunkViewDim = _reader.ReadInt16();
     }
 
     public override void Write(BinaryWriter _writer)

@@ -22,7 +22,7 @@ public class TileEntityPacket : NetPackage
     {
         this.worldPos = new Vector3i(_br.ReadInt32(), _br.ReadInt32(), _br.ReadInt32());
         TileEntityType teType = (TileEntityType) _br.ReadInt32();
-        this.tileEntity = TileEntity.Instantiate(teType, (Chunk) null);
+        this.tileEntity = TileEntity.Instantiate(teType, null);
         if (this.tileEntity == null)
             return;
         this.tileEntity.read(_br);
@@ -46,16 +46,16 @@ public class TileEntityPacket : NetPackage
         if (teFromWorldPos == null)
             return;
         MemoryStream memoryStream = new MemoryStream();
-        BinaryWriter _writer = new BinaryWriter((Stream) memoryStream);
-        this.tileEntity.write(_writer);
+        BinaryWriter writer = new BinaryWriter(memoryStream);
+        this.tileEntity.write(writer);
         memoryStream.Position = 0L;
-        teFromWorldPos.read(new BinaryReader((Stream) memoryStream));
+        teFromWorldPos.read(new BinaryReader(memoryStream));
         memoryStream.Close();
         teFromWorldPos.NotifyListeners();
         if (!Network.isServer)
             return;
         teFromWorldPos.SetChunkModified();
-        SingletonMonoBehaviour<ConnectionManager>.Instance.SendToAllConnectedClients(1, (NetPackage) this);
+        SingletonMonoBehaviour<ConnectionManager>.Instance.SendToAllConnectedClients(1, this);
     }
 
     public override int GetSize() => 40;
