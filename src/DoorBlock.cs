@@ -16,13 +16,13 @@ public class DoorBlock : BaseBlock {
 		if (BaseBlock.list[block.type].HasTag(BlockTags.Door)) {
 			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
 		}
-		OwnableTileEntity obj = _world.GetTileEntity(_blockPos) as OwnableTileEntity;
-		if (obj == null) {
+		OwnableTileEntity tileEntity = _world.GetTileEntity(_blockPos) as OwnableTileEntity;
+		if (tileEntity == null) {
 			return;
 		}
 		// The owner is stored by authenticator player id, not by entity name.
 		string playerId = SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(_ea.EntityName);
-		obj.SetOwner(playerId);
+		tileEntity.SetOwner(playerId);
 	}
 
 	public override string GetActivationText(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, EntityPlayer2 _entityFocusing) {
@@ -33,8 +33,8 @@ public class DoorBlock : BaseBlock {
 			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
 			return GetActivationText(_world, _blockValue, _blockPos, _entityFocusing);
 		}
-		AccessTileEntity obj = _world.GetTileEntity(_blockPos) as AccessTileEntity;
-		if (obj == null) {
+		AccessTileEntity tileEntity = _world.GetTileEntity(_blockPos) as AccessTileEntity;
+		if (tileEntity == null) {
 			// With no access tile entity the text is empty rather than null.
 			return string.Empty;
 		}
@@ -42,7 +42,7 @@ public class DoorBlock : BaseBlock {
 		if (BaseBlock.list[_blockValue.type].HasTag(BlockTags.Window)) {
 			return null;
 		}
-		if (obj.IsUserAllowed(SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(_entityFocusing.EntityName))) {
+		if (tileEntity.IsUserAllowed(SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(_entityFocusing.EntityName))) {
 			return "Press <{0}> to use";
 		}
 		return "No Access";

@@ -37,29 +37,29 @@ public class LadderBlock : TileEntityBlockBase
         base.OnBlockRemovedFromChunk(world, _chunk, _x, _y, _z, _blockValue);
         // The removal position must match the one built in OnBlockAddedToChunk, or the tile
         // entity will not be found.
-        _chunk.RemoveTileEntityAt<TileEntityCampfire>((World)world, new Vector3i(World.toBlockXZ(_x), _y, World.toBlockXZ(_z)));
+        _chunk.RemoveTileEntityAt<TileEntityCampfire>(world, new Vector3i(World.toBlockXZ(_x), _y, World.toBlockXZ(_z)));
     }
 
     public override void OnBlockDestroyed(GameWorld _world, Vector3i _blockPos, BlockValue _blockValue, int _entityId)
     {
         _world.GetGameManager()
-            .RemoveBlockParticleEffect(new Vector3i(_blockPos.x, _blockPos.y, _blockPos.z));
+            .RemoveBlockParticleEffect(_blockPos);
     }
 
     public override bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player)
     {
         // This is a direct cast, so a tile entity of another type throws. Only a missing entity
         // returns false.
-        TileEntityCampfire tileEntityCompositeArg = (TileEntityCampfire) _world.GetTileEntity(_blockPos);
-        if (tileEntityCompositeArg == null)
+        TileEntityCampfire campfire = (TileEntityCampfire) _world.GetTileEntity(_blockPos);
+        if (campfire == null)
         {
             return false;
         }
         _player.AimingGun = false;
-        Vector3i tePos = tileEntityCompositeArg.ToWorldPos();
+        Vector3i tePos = campfire.ToWorldPos();
         // The lock is requested by world position and entity id. True is returned whether or not
         // the lock is granted.
-        _world.GetGameManager().TELockServer(tePos.x, tePos.y, tePos.z, tileEntityCompositeArg.entityId, _player.entityId);
+        _world.GetGameManager().TELockServer(tePos.x, tePos.y, tePos.z, campfire.entityId, _player.entityId);
         return true;
     }
 
@@ -94,11 +94,7 @@ public class LadderBlock : TileEntityBlockBase
         BlockValue _blockValue, EntityPlayer2 _player)
     {
         // Only command 0, the single "open" entry, is handled. Every other index returns false.
-        int index = _indexInBlockActivationCommands;
-        if (index != 0)
-        {
-        }
-        else
+        if (_indexInBlockActivationCommands == 0)
         {
             return OnBlockActivated(_world, _blockPos, _cIdx, _blockValue, _player);
         }

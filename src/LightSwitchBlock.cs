@@ -31,16 +31,15 @@ using UnityEngine;
 			IChunk chunkSync = _world.GetChunkSync(World.toChunkXZ(_blockPos.x), World.toChunkY(_blockPos.y), World.toChunkXZ(_blockPos.z));
 			if (chunkSync != null) {
 				EntityBlockCreationData blockEntity = chunkSync.GetBlockEntity(_blockPos);
-				EntityBlockCreationData entityBlockCreationData = blockEntity;
-				if (blockEntity != null && entityBlockCreationData.bHasTransform) {
+				if (blockEntity != null && blockEntity.bHasTransform) {
 					// Flips bit 1 while keeping the other bits: 253 clears bit 1, then the
 					// inverted bit is ORed back.
-					byte b = (byte)(1 - ((_blockValue.meta & 2) >> 1));
+					byte onBit = (byte)(1 - ((_blockValue.meta & 2) >> 1));
 					_blockValue.meta &= 253;
-					_blockValue.meta |= (byte)(b << 1);
+					_blockValue.meta |= (byte)(onBit << 1);
 					// Requires a child named "Light" with a LightLOD component on the block
 					// transform; without it Find or GetComponent fails.
-					entityBlockCreationData.transform.Find("Light").GetComponent<LightLOD>().SwitchOnOff((int)(_blockValue.meta & 2) != 0);
+					blockEntity.transform.Find("Light").GetComponent<LightLOD>().SwitchOnOff((_blockValue.meta & 2) != 0);
 					_world.SetBlockRPC(_blockPos, _blockValue);
 					return true;
 				}

@@ -42,14 +42,14 @@
 	public override bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
 		// A direct cast will throw if the tile entity at this position is of another type; only a
 		// missing one returns false.
-		LockedTileEntity obj = (LockedTileEntity)_world.GetTileEntity(_blockPos);
-		if (obj == null) {
+		LockedTileEntity tileEntity = (LockedTileEntity)_world.GetTileEntity(_blockPos);
+		if (tileEntity == null) {
 			return false;
 		}
 		// Aiming is cleared before the server is asked to lock the tile entity for this player.
 		_player.AimingGun = false;
-		Vector3i vector3i = obj.ToWorldPos();
-		_world.GetGameManager().TELockServer(vector3i.x, vector3i.y, vector3i.z, obj.entityId, _player.entityId);
+		Vector3i tePos = tileEntity.ToWorldPos();
+		_world.GetGameManager().TELockServer(tePos.x, tePos.y, tePos.z, tileEntity.entityId, _player.entityId);
 		return true;
 	}
 
@@ -59,11 +59,11 @@
 
 	protected override void checkParticles(GameWorld _world, int _x, int _y, int _z, BlockValue _blockValue) {
 		Vector3i pos = new Vector3i(_x, _y, _z);
-		bool flag = _world.GetGameManager().HasBlockParticleEffect(pos);
+		bool particleOnServer = _world.GetGameManager().HasBlockParticleEffect(pos);
 		// Particles are only added or removed when the state differs, so there are no duplicates.
-		if (_blockValue.meta != 0 && !flag) {
+		if (_blockValue.meta != 0 && !particleOnServer) {
 			addParticles(_world, _x, _y, _z, _blockValue);
-		} else if (_blockValue.meta == 0 && flag) {
+		} else if (_blockValue.meta == 0 && particleOnServer) {
 			removeParticles(_world, _x, _y, _z, _blockValue);
 		}
 	}
@@ -78,8 +78,7 @@
 	}
 
 	public override bool OnBlockActivatedCommand(int _indexInBlockActivationCommands, GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
-		int num = _indexInBlockActivationCommands;
-		if (num != 0) {
+		if (_indexInBlockActivationCommands != 0) {
 			return false;
 		}
 		return OnBlockActivated(_world, _blockPos, _cIdx, _blockValue, _player);

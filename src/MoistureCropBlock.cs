@@ -35,10 +35,10 @@
 	}
 
 	private bool HasPlantAbove(GameWorld world, int x, int y, int z) {
-		int num = 0;
+		int radius = 0;
 		// With a radius of 0 this checks only the single block above.
-		for (int i = x - num; i <= x + num; i++) {
-			for (int j = z - num; j <= z + num; j++) {
+		for (int i = x - radius; i <= x + radius; i++) {
+			for (int j = z - radius; j <= z + radius; j++) {
 				if (BaseBlock.list[world.GetBlock(i, y + 1, j).type].HasTag(BlockTags.GrowablePlant)) {
 					return true;
 				}
@@ -52,8 +52,8 @@
 		// 162 lookups.
 		for (int i = x - 4; i <= x + 4; i++) {
 			for (int j = y; j <= y + 1; j++) {
-				for (int num = z - 4; num <= z + 4; num++) {
-					if (BaseBlock.list[world.GetBlock(i, j, num).type].material.isWater) {
+				for (int k = z - 4; k <= z + 4; k++) {
+					if (BaseBlock.list[world.GetBlock(i, j, k).type].material.isWater) {
 						return true;
 					}
 				}
@@ -68,9 +68,9 @@
 
 	public override void OnNeighborBlockChanged(GameWorld _world, Vector3i _myBlockPos, BlockValue _newNeighborBlockValue, BlockValue _oldNeighborBlockValue, Vector3i _blockPosThatChanged) {
 		base.OnNeighborBlockChanged(_world, _myBlockPos, _newNeighborBlockValue, _oldNeighborBlockValue, _blockPosThatChanged);
-		int prop = _world.GetBlock(_myBlockPos.x, _myBlockPos.y + 1, _myBlockPos.z).type;
+		int typeAbove = _world.GetBlock(_myBlockPos.x, _myBlockPos.y + 1, _myBlockPos.z).type;
 		// Any non-empty block above without the allowedOnFarmland flag reverts the soil.
-		if (prop != 0 && !BaseBlock.list[prop].material.allowedOnFarmland) {
+		if (typeAbove != 0 && !BaseBlock.list[typeAbove].material.allowedOnFarmland) {
 			RevertBlock(_world, _myBlockPos);
 		}
 	}

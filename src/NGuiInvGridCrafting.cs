@@ -612,7 +612,6 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         // Forge recipes are specifically allowed to have a single item in them that doesn't exist elsewhere in the recipe.
         if (activeRecipe != null && activeRecipe.wildcardForgeCategory && !IsItemStackEmpty())
         {
-            CraftingGrid crafter = new CraftingGrid(items, col, row);
             for (int i = 0; i < items.Length; i++)
             {
                 // In a wildcard smelt, only weightless slots are cleared out; weighed items stay
@@ -954,7 +953,6 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         {
             uiInvGridCraftedItem.EnableBackground(0, false);
         }
-        CraftingGrid crafter = new CraftingGrid(items, col, row);
         // Loops go from -col/2 to col/2, so this assumes odd grid sizes centred on (0, 0).
         for (int x = -col / 2; x <= col / 2; x++)
         {
@@ -983,7 +981,6 @@ public class NGuiInvGridCrafting : NGuiInvGrid, INGuiButtonOnClick, IInvGridChan
         {
             uiInvGridCraftedItem.EnableBackground(0, false);
         }
-        CraftingGrid crafter = new CraftingGrid(items, col, row);
         for (int x = -col / 2; x <= col / 2; x++)
         {
             for (int y = -row / 2; y <= row / 2; y++)

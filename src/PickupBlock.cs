@@ -17,8 +17,8 @@ public class PickupBlock : BaseBlock {
 	/// cell gives a 0.6x0.6 footprint.
 	/// </summary>
 	public override void AddCollisionBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result) {
-		float num = 0.2f;
-		_result.Add(BlockBounds.FromMinMax((float)_x + num, _y, (float)_z + num, (float)(_x + 1) - num, _y + 1, (float)(_z + 1) - num));
+		float inset = 0.2f;
+		_result.Add(BlockBounds.FromMinMax(_x + inset, _y, _z + inset, _x + 1 - inset, _y + 1, _z + 1 - inset));
 	}
 
 	public override IList<Bounds> GetRayIntersectBounds(BlockValue _blockValue, Vector3 _blockPos) {
@@ -34,13 +34,13 @@ public class PickupBlock : BaseBlock {
 		if (!(_e is EntityPlayer2)) {
 			return false;
 		}
-		int prop = _world.GetBlock(_x, _y - 1, _z).type;
+		int typeBelow = _world.GetBlock(_x, _y - 1, _z).type;
 		// The block is only removed and dropped when something non-growable sits below it; an
 		// empty cell (id 0) below never triggers removal.
-		if (prop > 0 && !BaseBlock.list[prop].HasTag(BlockTags.GrowablePlant)) {
-			Vector3i vector3i = new Vector3i(_x, _y, _z);
-			DropHarvest(_world, _blockValue, new Vector3i(_x, _y, _z), _world.GetLightBrightness(new Vector3i(_x, _y, _z)), GetFaceCenter(_blockValue, BlockFace.West), _e.entityId);
-			_world.SetBlockRPC(vector3i, BlockValue.Air);
+		if (typeBelow > 0 && !BaseBlock.list[typeBelow].HasTag(BlockTags.GrowablePlant)) {
+			Vector3i blockPos = new Vector3i(_x, _y, _z);
+			DropHarvest(_world, _blockValue, blockPos, _world.GetLightBrightness(blockPos), GetFaceCenter(_blockValue, BlockFace.West), _e.entityId);
+			_world.SetBlockRPC(blockPos, BlockValue.Air);
 		}
 		return true;
 	}
@@ -59,22 +59,22 @@ public class PickupBlock : BaseBlock {
 	/// below 256.
 	/// </summary>
 	private void UpdateStackSize(GameWorld world, Vector3i blockPos) {
-		int num = 1;
-		int num2 = blockPos.y - 1;
-		while (num2 > 1 && world.GetBlock(blockPos.x, num2, blockPos.z).type == blockID) {
-			num2--;
-			num++;
+		int count = 1;
+		int below = blockPos.y - 1;
+		while (below > 1 && world.GetBlock(blockPos.x, below, blockPos.z).type == blockID) {
+			below--;
+			count++;
 		}
-		int num3 = blockPos.y + 1;
-		while (num3 < 256 && world.GetBlock(blockPos.x, num3, blockPos.z).type == blockID) {
-			num3++;
-			num++;
+		int above = blockPos.y + 1;
+		while (above < 256 && world.GetBlock(blockPos.x, above, blockPos.z).type == blockID) {
+			above++;
+			count++;
 		}
-		// The run runs from num2+1 to num3-1, because both loops stop one past the last matching
+		// The run runs from below+1 to above-1, because both loops stop one past the last matching
 		// block.
-		for (int i = num2 + 1; i < num3; i++) {
+		for (int i = below + 1; i < above; i++) {
 			BlockValue block = world.GetBlock(blockPos.x, i, blockPos.z);
-			block.meta = (byte)num;
+			block.meta = (byte)count;
 			world.SetBlockRPC(new Vector3i(blockPos.x, i, blockPos.z), block);
 		}
 	}
@@ -111,21 +111,21 @@ public class PickupBlock : BaseBlock {
 	};
 
 	public override string GetActivationText(GameWorld _world, BlockValue _blockValue, Vector3i _blockPos, EntityPlayer2 _entityFocusing) {
-		List<BaseBlock.DropEntry> value;
-		int num;
+		List<BaseBlock.DropEntry> drops;
+		int count;
 		// Only the first Harvest drop entry is used; its amount is scaled by the stored stack
 		// size, and a result of 0 means nothing to pick up.
-		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out value) && (num = BlockHelper.Multiply(_blockValue.meta, value[0].count)) > 0) {
-			return $"Press <{{0}}> to pick up {num} {value[0].name}";
+		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out drops) && (count = BlockHelper.Multiply(_blockValue.meta, drops[0].count)) > 0) {
+			return $"Press <{{0}}> to pick up {count} {drops[0].name}";
 		}
 		return null;
 	}
 
 	public override bool OnBlockActivated(GameWorld _world, Vector3i _blockPos, int _cIdx, BlockValue _blockValue, EntityPlayer2 _player) {
-		List<BaseBlock.DropEntry> value;
-		int num;
-		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out value) && (num = BlockHelper.Multiply(_blockValue.meta, value[0].count)) > 0) {
-			InventoryField inventoryField = new InventoryField(ItemBase.GetItem(value[0].name), num);
+		List<BaseBlock.DropEntry> drops;
+		int count;
+		if (itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out drops) && (count = BlockHelper.Multiply(_blockValue.meta, drops[0].count)) > 0) {
+			InventoryField inventoryField = new InventoryField(ItemBase.GetItem(drops[0].name), count);
 			// The block is only removed after the transfer succeeds, so a full inventory leaves it
 			// in place.
 			if (NGuiInvGrid.TransferItemStackToBagAndBeltNoUpdate(NGuiInvGridCrafting.Instance.uiBag, NGuiInvGridCrafting.Instance.uiQuickAccess, ref inventoryField, null, null)) {

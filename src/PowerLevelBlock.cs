@@ -22,13 +22,13 @@
 		if (BaseBlock.list[_blockValue.type].material != material) {
 			return -1;
 		}
-		int num = _blockValue.meta;
+		int level = _blockValue.meta;
 		// This overload maps levels of 8 and above to 0; the GameWorld overload returns the raw
 		// value.
-		if (num >= 8) {
-			num = 0;
+		if (level >= 8) {
+			level = 0;
 		}
-		return num;
+		return level;
 	}
 
 	public override int GetTickRate() {

@@ -9,8 +9,8 @@ public class SlowingBlock : BaseBlock {
 	public override void AddCollisionBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result) {
 		// The box is inset 1/16 on every side except the bottom, so entities can move into it and
 		// collide.
-		float num = 0.0625f;
-		_result.Add(BlockBounds.FromMinMax((float)_x + num, _y, (float)_z + num, (float)(_x + 1) - num, (float)(_y + 1) - num, (float)(_z + 1) - num));
+		float inset = 0.0625f;
+		_result.Add(BlockBounds.FromMinMax(_x + inset, _y, _z + inset, _x + 1 - inset, _y + 1 - inset, _z + 1 - inset));
 	}
 
 	public override IList<Bounds> GetRayIntersectBounds(BlockValue _blockValue, Vector3 _blockPos) {
