@@ -66,7 +66,7 @@ public class PickupBlock : BaseBlock {
 			count++;
 		}
 		int above = blockPos.y + 1;
-		while (above < 256 && world.GetBlock(blockPos.x, above, blockPos.z).type == blockID) {
+		while (above < Chunk.Height && world.GetBlock(blockPos.x, above, blockPos.z).type == blockID) {
 			above++;
 			count++;
 		}
@@ -93,7 +93,7 @@ public class PickupBlock : BaseBlock {
 			}
 			i++;
 			world.SetBlockRPC(new Vector3i(blockPos.x, i, blockPos.z), babyPlant);
-			for (i++; i < 256; i++) {
+			for (i++; i < Chunk.Height; i++) {
 				BlockValue block;
 				if ((block = world.GetBlock(blockPos.x, i, blockPos.z)).type != blockID && block.type != babyPlant.type) {
 					break;
